@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class RangedWeaponContainer : MonoBehaviour
+{
+
+    public RangedWeapon Weapon;
+    public string WeaponName = "HandMadeGun";
+    // Use this for initialization
+    void Start()
+    {
+        Weapon = Instantiate((Resources.Load(WeaponName))) as RangedWeapon;
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+}

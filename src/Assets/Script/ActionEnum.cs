@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public enum ActionEnum
+{
+    MoveLeft,
+    MoveRight,
+    Jump,
+    Crouch,
+    Kick,
+    Gather,
+    Reload
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum AggressiveEffectType
+{
+    Bleeding,
+    Biological,
+    Radiation
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class Armor :  PapperDolObject
+{
+    public MedicalItemEffect[] Protection;
+    public float Deffence = 1;
+    void Start()
+    {
+
+    }
+    void Update()
+    {
+
+    }
+}

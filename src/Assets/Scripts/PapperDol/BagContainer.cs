@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class BagContainer :PapperDolObject
+{
+    public int Capacity=0;
+    
+}

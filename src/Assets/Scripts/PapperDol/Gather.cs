@@ -1,0 +1,214 @@
+using System;
+using System.Linq;
+using UnityEngine;
+
+public class Gather : MonoBehaviour
+{
+
+	public LayerMask ResourceLayer;
+	public LayerMask DropLayer;
+	public LayerMask Transport;
+	public LayerMask FactoryMask;
+    public bool IsDropFound;
+
+    public bool IsWorckBenchFound;
+
+    
+	public DropItem FoundetDropItem;
+	public Transform Tester;
+
+	public BaseResource[] Resource;
+	private Instrument instrument;
+	private Inventory inventory;
+	public float SearchRadius;
+	public bool FindResource;
+
+    public bool IsFoundFactory;
+	public Factory FoundetFactory;
+
+    public bool IsFoundContainer;
+	public Container FoundetContainer;
+
+	public DriveController FoundetTransport;
+	public bool IsTransportFound;
+
+	public Gate foundetGate;
+	public bool IsDoorFound;
+	
+	
+
+	void Start()
+	{
+		if (Tester == null)
+			Tester = transform;
+	    inventory = GetComponent<Inventory>();
+		instrument = GetComponentInChildren<Instrument>();
+	    
+	}
+
+	void FixedUpdate()
+	{
+		if (Tester)
+		{
+			CheckResource();
+			CheckDrop();
+			CheckDoor();
+            CheckFactory();
+		    CheckContainer();
+			CheckTransport();
+		}
+	}
+
+	private void CheckResource()
+	{
+		var fountResourece = Physics2D.OverlapCircle(Tester.position, SearchRadius, ResourceLayer);
+		if (fountResourece != null)
+		{
+			Resource = fountResourece.GetComponentsInParent<BaseResource>();
+		    if (Resource.Count() > 0)
+		    {
+                FindResource = true;
+		    }
+		}
+		else
+		{
+			Resource = null;
+			FindResource = false;
+		}
+	}
+
+    private void CheckFactory()
+	{
+		var fountResourece = Physics2D.OverlapCircle(Tester.position, SearchRadius, FactoryMask);
+		if (fountResourece != null)
+		{
+			
+			if (!fountResourece.GetComponent<Builder>() || fountResourece.GetComponent<Builder>().isPlaced)
+			{
+			    IsWorckBenchFound = fountResourece.tag == "WorckBench";
+				FoundetFactory = fountResourece.GetComponent<Factory>();
+			    if (!FoundetFactory) return;
+				IsFoundFactory = FoundetFactory is Factory;
+				return;
+			}
+		}
+		FoundetFactory = null;
+		IsFoundFactory = false;
+	    IsWorckBenchFound = false;
+		
+	}
+
+	private void CheckTransport()
+	{
+		var fountResourece = Physics2D.OverlapCircle(Tester.position, SearchRadius, Transport);
+		if (fountResourece != null)
+		{
+			FoundetTransport = fountResourece.GetComponent<DriveController>() ??
+							   fountResourece.GetComponentInParent<DriveController>();
+			IsTransportFound = FoundetTransport is DriveController;
+		}
+		else
+		{
+			FoundetTransport = null;
+			IsTransportFound = false;
+		}
+	}
+
+    private void CheckContainer()
+    {
+        var fountResourece = Physics2D.OverlapCircle(Tester.position, SearchRadius, FactoryMask);
+        if (fountResourece != null)
+        {
+            if (!fountResourece.GetComponent<Builder>() || fountResourece.GetComponent<Builder>().isPlaced)
+            {
+                FoundetContainer = fountResourece.GetComponent<Container>();
+                IsFoundContainer = FoundetContainer is Container;
+                return;
+            }
+        }
+        if (FoundetContainer)
+        {
+            FoundetContainer.Close();
+        }
+        FoundetContainer = null;
+        IsFoundContainer = false;
+    }
+
+    public void OpenContainer()
+    {
+        if (IsFoundContainer)
+        {
+            FoundetContainer.Open(GetComponent<Inventory>());
+        }
+    }
+
+    public void UseFactory()
+    {
+        if (IsFoundFactory)
+        {
+            FoundetFactory.Use();
+        }
+    }
+
+	private void CheckDoor()
+	{
+		var castObj = Physics2D.OverlapCircleAll(Tester.position, SearchRadius * 2);
+		var foundentDoor = castObj.FirstOrDefault(c => c.gameObject.tag == "door");
+		if (foundentDoor != null)
+		{
+			IsDoorFound = true;
+			foundetGate = foundentDoor.GetComponent<Gate>();
+		}
+		else
+		{
+			IsDoorFound = false;
+			foundetGate = null;
+		}
+	}
+
+	public void OpenDoor()
+	{
+		if (IsDoorFound)
+			foundetGate.Open();
+	}
+
+	private void CheckDrop()
+	{
+		var fountResourece = Physics2D.OverlapCircle(Tester.position, SearchRadius*2, DropLayer);
+		if (fountResourece != null)
+		{
+			FoundetDropItem = fountResourece.GetComponent<DropItem>();
+			IsDropFound = true;
+		}
+		else
+		{
+			IsDropFound = false;
+			FoundetDropItem = null;
+		}
+	}
+	public void PickUp()
+	{
+		inventory.Add(FoundetDropItem.Item);
+		DestroyObject(FoundetDropItem.gameObject);
+	}
+
+	public void Extract(TimeSpan elapsedTime)
+	{
+		if (Resource == null || instrument == null) return;
+		foreach (var baseResource in Resource)
+		{
+			var resource = baseResource.Extract(elapsedTime, instrument.Power[baseResource.ResourceType]);
+			if (resource.Count > 0)
+			{
+				instrument.Durability--;
+				inventory.Drop(resource);
+			}
+		}
+	}
+	public void SetInstrument(Instrument instrument1)
+	{
+		instrument = instrument1;
+	}
+
+
+}
