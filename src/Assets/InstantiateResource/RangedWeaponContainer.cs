@@ -8,7 +8,7 @@ public class RangedWeaponContainer : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        Weapon = Instantiate((Resources.Load(WeaponName))) as RangedWeapon;
+        Weapon = Instantiate(Resources.Load<RangedWeapon>(WeaponName));
     }
 
     // Update is called once per frame

@@ -149,7 +149,8 @@ public enum ResourceType
     RustBodyArmor,
     RustLegArmor,
     RustArmArmor,
-    BikerHelmet
+    BikerHelmet,
+    Undeterminet_column
 
 
 }

@@ -6,7 +6,7 @@ public class BaseResource : MonoBehaviour
 {
     public ResourceType ResourceType;
     public int MaxCount;
-    public int _count = 1;
+    public int _count = -1;
     public int SecondsToExtraction = 5; //seconds
     public int SecondsToRestore = 5; //seconds
 
@@ -18,7 +18,7 @@ public class BaseResource : MonoBehaviour
 
     void Start()
     {
-        _count = MaxCount;
+        if (_count < 0) _count = MaxCount;
         _timeToExtract = TimeSpan.FromSeconds(SecondsToExtraction);
         _timeToRestore = TimeSpan.FromSeconds(SecondsToRestore);
     }

@@ -164,6 +164,7 @@ public class Recept
 {
 	public bool IsNeedWorckBench = false;
 	public SerializableDictionary<ResourceType, int> Components = new SerializableDictionary<ResourceType, int>();
+	[System.Xml.Serialization.XmlElement(typeof(InvenotryItem)), System.Xml.Serialization.XmlElement(typeof(PapperDollItem)), System.Xml.Serialization.XmlElement(typeof(BuidingItem)), System.Xml.Serialization.XmlElement(typeof(MedicalItem)), System.Xml.Serialization.XmlElement(typeof(ReceptItem)), System.Xml.Serialization.XmlElement(typeof(FoodItem))]
 	public InvenotryItem Result = new InvenotryItem();
 	public float SpentTime = 0;
 

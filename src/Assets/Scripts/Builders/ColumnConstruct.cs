@@ -39,7 +39,7 @@ public class ColumnConstruct : HouseConstruct
         {
             for (int j = -2; j < 2; j++)
             {
-                if (ConstructMatrix[GetX() + i, GetY() + j] == (int)ResourceType.Baseplate)
+                if (ConstructMatrix[GetX() + i, GetY() + j] == (int)ResourceType.WoodBasement)
                 {
                     return true;
                 }

@@ -14,7 +14,7 @@ public class RoofConstruct : WallConstruct
 
         if (!isPlaced)
         {
-            if (ConstructMatrix[GetX(), GetY() - 1] == (int)ResourceType.Wall)
+            if (ConstructMatrix[GetX(), GetY() - 1] == (int)ResourceType.WoodWall)
             {
                 SetCanBuild();
             }

@@ -33,15 +33,15 @@ public class WallConstruct : HouseConstruct
 
     protected bool CheckRightColumn()
     {
-        return ConstructMatrix[GetX() + 1, GetY()] == (int)ResourceType.Column ||
+        return ConstructMatrix[GetX() + 1, GetY()] == (int)ResourceType.WoodColumn ||
             ConstructMatrix[GetX() + 1, GetY()] == (int)ResourceType.Undeterminet_column;
     }
 
     protected bool CheckLeftColumn()
     {
         return ConstructMatrix[GetX(), GetY()] == (int)ResourceType.Undeterminet_column ||
-            ConstructMatrix[GetX(), GetY()] == (int)ResourceType.Column ||
-            ConstructMatrix[GetX() - 1, GetY()] == (int)ResourceType.Column;
+            ConstructMatrix[GetX(), GetY()] == (int)ResourceType.WoodColumn ||
+            ConstructMatrix[GetX() - 1, GetY()] == (int)ResourceType.WoodColumn;
     }
 
     protected override float GetHeight()

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Экранный интерфейс игрока
+/// </summary>
+public class UIInterractor : MonoBehaviour
+{
+    public bool isPaused;
+}
