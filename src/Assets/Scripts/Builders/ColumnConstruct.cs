@@ -12,7 +12,7 @@ public class ColumnConstruct : HouseConstruct
     {
         if (!isPlaced)
         {
-            if (canPlace && CheckBaseMent())
+            if (CheckBaseMent())
             {
                 SetCanBuild();
             }
