@@ -8,7 +8,7 @@ using UnityEngine.EventSystems;
 public static class Scene
 {
     public const int GroundLayer = 0, BuildLayer = 8, ResourceLayer = 9, DropLayer = 10, TransportLayer = 11,
-        FactoryLayer = 12, MobLayer = 13, DoorLayer = 14, BulletLayer = 15, StairsLayer = 19;
+        FactoryLayer = 12, MobLayer = 13, DoorLayer = 14, BulletLayer = 15, BiomLayer = 17, StairsLayer = 19;
 
     public static World World;
     public static GameObject Player;
@@ -85,7 +85,7 @@ public static class Scene
         Add<Gather>(Player, g =>
         {
             g.Tester = hand;
-            g.SearchRadius = 0.5f;
+            g.SearchRadius = 1f;
             g.ResourceLayer = 1 << ResourceLayer;
             g.DropLayer = 1 << DropLayer;
             g.Transport = 1 << TransportLayer;
@@ -229,7 +229,8 @@ public static class Scene
                 Add<WheelJoint2D>(go, j => j.connectedBody = wheel);
             }
             Add<TransportDammage>(go);
-            var trunk = Make("Trunk", go.transform);
+            var trunk = Make("Trunk", go.transform, "Untagged", FactoryLayer);
+            Add<BoxCollider2D>(trunk, c => c.isTrigger = true);
             Add<TransportVehicle>(trunk, t =>
             {
                 t.Capacity = 6;
@@ -286,7 +287,7 @@ public static class Scene
 
     static GameObject Biom(string name, int level, int maxStep, GameObject[] resources, int resourceCount, GameObject[] mobs, int mobCount)
     {
-        var go = Make(name);
+        var go = Make(name, null, "Untagged", BiomLayer);
         Add<GenerateTerrain>(go, t =>
         {
             t.Width = 40;
@@ -374,7 +375,7 @@ public static class Scene
             w.Hole = hole;
             w.BulleType = bullet;
             w.MagazineCapacity = capacity;
-            w.cartriges = 0;
+            w.cartriges = capacity;
             w.StartSpeed = 11;
             w.AttackFrequncy = 0.2f;
             w.ReloadTime = 0.5f;

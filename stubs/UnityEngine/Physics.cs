@@ -168,8 +168,8 @@ namespace UnityEngine
                 var next = pos + body.velocity * dt;
                 foreach (var edge in edges.Where(e => e.attachedRigidbody != body && own.All(c => !Ignored(c, e))))
                 {
-                    float? ground = edge.HeightAt(next.x);
-                    if (ground == null || pos.y - below < ground.Value - 0.1f || next.y - below >= ground.Value) continue;
+                    float? ground = edge.HeightAt(next.x), before = edge.HeightAt(pos.x);
+                    if (ground == null || before == null || pos.y - below < before.Value - 0.1f || next.y - below >= ground.Value) continue;
                     next.y = ground.Value + below;
                     if (body.velocity.y < 0) body.velocity = new Vector2(body.velocity.x, 0);
                 }
