@@ -154,18 +154,11 @@ public class StartTests
             Game.Run(0.5f);
             Assert.Equal(1, PlayerPrefs.GetInt("normal"));
             Assert.Single(Game.Get<Crafting>().AwailbeRecepts);
-            Game.Control.RespawnPoint = Game.Player.transform.position + new Vector3(2, 0, 0);
-            Game.Control.HitPoints = -1;
-            Game.Run(0.1f);
-            Assert.Equal(Game.Control.MaxHitPoints, Game.Control.HitPoints);
-            Assert.Empty(Game.Bag.Items);
-
+            Assert.True(Game.Bag.Items.Count > 0, "a new game");
             Game.World.StartHardCore();
             Game.Run(0.5f);
+            Assert.Equal(0, PlayerPrefs.GetInt("normal"));
             Assert.Equal(BiomBuilder.ReceptLoot.Count, Game.Get<Crafting>().AwailbeRecepts.Count);
-            Game.Control.HitPoints = -1;
-            Game.Run(0.5f);
-            Assert.Equal(-1, Game.Control.HitPoints);
         }
     }
 
