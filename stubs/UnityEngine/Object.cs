@@ -7,7 +7,8 @@ namespace UnityEngine
 {
     public class Object
     {
-        public string name;
+        string _name;
+        public virtual string name { get { return _name; } set { _name = value; } }
         internal bool destroyed;
         internal float destroyAt = -1;
 
@@ -83,7 +84,6 @@ namespace UnityEngine
                 if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
-            c.name = name;
             components.Add(c);
             Engine.Register(c);
             return c;
@@ -122,6 +122,7 @@ namespace UnityEngine
     public class Component : Object
     {
         public GameObject gameObject { get; internal set; }
+        public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
         public Transform transform { get { return gameObject.transform; } }
         public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }

@@ -1,5 +1,5 @@
 // A plain stand-in for the Unity engine: 2D physics without a solver. Bodies move by their velocity
-// and fall, rest on edge colliders below them, and colliders that touch get the enter/exit messages.
+// and fall, rest (with friction) on edge colliders below them, and colliders that touch get the enter/exit messages.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -125,7 +125,7 @@ namespace UnityEngine
     public static class Physics2D
     {
         public static Vector2 gravity = new Vector2(0, -9.81f);
-        const float ContactOffset = 0.03f;
+        const float ContactOffset = 0.03f, Friction = 0.4f;
         static readonly HashSet<(int, int)> ignored = new HashSet<(int, int)>();
         static readonly Dictionary<(Collider2D, Collider2D), bool> touching = new Dictionary<(Collider2D, Collider2D), bool>();
 
@@ -169,9 +169,10 @@ namespace UnityEngine
                 foreach (var edge in edges.Where(e => e.attachedRigidbody != body && own.All(c => !Ignored(c, e))))
                 {
                     float? ground = edge.HeightAt(next.x), before = edge.HeightAt(pos.x);
-                    if (ground == null || before == null || pos.y - below < before.Value - 0.1f || next.y - below >= ground.Value) continue;
+                    if (ground == null || before == null || pos.y - below < before.Value - 0.5f || next.y - below >= ground.Value) continue;
                     next.y = ground.Value + below;
-                    if (body.velocity.y < 0) body.velocity = new Vector2(body.velocity.x, 0);
+                    float slowed = Math.Max(0, Math.Abs(body.velocity.x) - Friction * -gravity.y * dt);
+                    body.velocity = new Vector2(Math.Sign(body.velocity.x) * slowed, Math.Max(body.velocity.y, 0));
                 }
                 body.transform.position = new Vector3(next.x, next.y, body.transform.position.z);
             }
