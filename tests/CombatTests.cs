@@ -99,20 +99,12 @@ public class CombatTests
         }
     }
 
-    static GameObject Placed(string prefab, float dx)
-    {
-        var go = Game.Spawn(prefab, dx, -0.8f);
-        go.GetComponent<Builder>().PlaceWithoutCheck();
-        Game.Run(0.1f);
-        return go;
-    }
-
     [Fact]
     public void DoorsOpenAndCloseAndBreakOpen()
     {
         using (new Game())
         {
-            var door = Placed("WoodDoor", 1f);
+            var door = Game.Placed("WoodDoor", 1f);
             var gate = door.GetComponent<Gate>();
             Game.Get<Gather>().OpenDoor();
             Assert.True(gate.IsOpen);
@@ -177,7 +169,7 @@ public class CombatTests
             Assert.True(zombee.weapon.GetComponent<SpriteRenderer>().enabled);
 
             var far = Mob("Zombee", 14f).GetComponent<Zombee>();
-            var door = Placed("WoodDoor", 14.4f);
+            var door = Game.Placed("WoodDoor", 14.4f);
             door.GetComponent<DammageGate>().HitPoints = 1;
             Assert.False(far.playerIsFound);
             Game.Run(11f);

@@ -66,6 +66,25 @@ public sealed class Game : IDisposable
         return go;
     }
 
+    /// <summary>A building part placed dx to the player's right, on the ground.</summary>
+    public static GameObject Placed(string prefab, float dx)
+    {
+        var go = Spawn(prefab, dx, -0.8f);
+        go.GetComponent<Builder>().PlaceWithoutCheck();
+        Run(0.1f);
+        return go;
+    }
+
+    public static Recept Recipe(ResourceType result)
+    {
+        return BiomBuilder.ReceptLoot.First(r => r.Recept.Result.ResourceType == result).Recept;
+    }
+
+    public static InvenotryItem Stack(ResourceType type, int count)
+    {
+        return new InvenotryItem { ResourceType = type, Count = count, MaxCount = 30 };
+    }
+
     public void Dispose()
     {
         errors.AddRange(Engine.Exceptions);

@@ -4,16 +4,6 @@ using Xunit;
 
 public class PlayerTests
 {
-    static Recept Recipe(ResourceType result)
-    {
-        return BiomBuilder.ReceptLoot.First(r => r.Recept.Result.ResourceType == result).Recept;
-    }
-
-    static InvenotryItem Stack(ResourceType type, int count)
-    {
-        return new InvenotryItem { ResourceType = type, Count = count, MaxCount = 30 };
-    }
-
     [Fact]
     public void MoveWalksJumpsCrouchesAndSwitchesTheBioms()
     {
@@ -91,12 +81,12 @@ public class PlayerTests
         using (new Game())
         {
             var bag = Game.Bag;
-            bag.Add(Stack(ResourceType.Wood, 20));
-            bag.Add(Stack(ResourceType.Wood, 20));
+            bag.Add(Game.Stack(ResourceType.Wood, 20));
+            bag.Add(Game.Stack(ResourceType.Wood, 20));
             Assert.Equal(new[] { 30, 10 }, bag.Items.Where(i => i.ResourceType == ResourceType.Wood).Select(i => i.Count));
             while (bag.Items.Count < bag.Capacity)
-                bag.Add(Stack(ResourceType.Stone, 30));
-            bag.Add(Stack(ResourceType.Apple, 1));
+                bag.Add(Game.Stack(ResourceType.Stone, 30));
+            bag.Add(Game.Stack(ResourceType.Apple, 1));
             Game.Run(0.1f);
             Assert.Equal(0, Game.Count(ResourceType.Apple));
             Assert.Contains(Game.World.GetComponentsInChildren<DropItem>(), d => d.Item.ResourceType == ResourceType.Apple);
@@ -126,7 +116,7 @@ public class PlayerTests
 
             Game.World.StartNormal();
             Game.Run(0.1f);
-            Game.Use(new ReceptItem(Recipe(ResourceType.StoneHatchet)));
+            Game.Use(new ReceptItem(Game.Recipe(ResourceType.StoneHatchet)));
             Assert.Contains(Game.Get<Crafting>().AwailbeRecepts, r => r.Result.ResourceType == ResourceType.StoneHatchet);
             Assert.Equal(0, Game.Count(ResourceType.Recept));
 

@@ -4,24 +4,6 @@ using Xunit;
 
 public class SurviveTests
 {
-    static Recept Recipe(ResourceType result)
-    {
-        return BiomBuilder.ReceptLoot.First(r => r.Recept.Result.ResourceType == result).Recept;
-    }
-
-    static InvenotryItem Stack(ResourceType type, int count)
-    {
-        return new InvenotryItem { ResourceType = type, Count = count, MaxCount = 30 };
-    }
-
-    static GameObject Placed(string prefab, float dx)
-    {
-        var go = Game.Spawn(prefab, dx, -0.8f);
-        go.GetComponent<Builder>().PlaceWithoutCheck();
-        Game.Run(0.1f);
-        return go;
-    }
-
     [Fact]
     public void PapperDollPutsOnAndOffEachKindOfSlot()
     {
@@ -70,11 +52,11 @@ public class SurviveTests
         using (new Game())
         {
             var crafting = Game.Get<Crafting>();
-            crafting.currentRecept = Recipe(ResourceType.StoneHatchet);
+            crafting.currentRecept = Game.Recipe(ResourceType.StoneHatchet);
             crafting.DoCraft();
             Assert.False(crafting.InProcess);
-            Game.Bag.Add(Stack(ResourceType.Wood, 2));
-            Game.Bag.Add(Stack(ResourceType.Stone, 3));
+            Game.Bag.Add(Game.Stack(ResourceType.Wood, 2));
+            Game.Bag.Add(Game.Stack(ResourceType.Stone, 3));
             crafting.DoCraft();
             Assert.True(crafting.InProcess);
             Assert.Equal(0, Game.Count(ResourceType.Wood));
@@ -84,11 +66,11 @@ public class SurviveTests
             Game.Run(1f);
             Assert.Equal(1, Game.Count(ResourceType.StoneHatchet));
 
-            crafting.currentRecept = Recipe(ResourceType.Nail);
-            Game.Bag.Add(Stack(ResourceType.MetalSlugs, 1));
+            crafting.currentRecept = Game.Recipe(ResourceType.Nail);
+            Game.Bag.Add(Game.Stack(ResourceType.MetalSlugs, 1));
             crafting.DoCraft();
             Assert.False(crafting.InProcess);
-            Placed("WorckBench", 1f);
+            Game.Placed("WorckBench", 1f);
             crafting.DoCraft();
             Game.Run(10.5f);
             Assert.Equal(15, Game.Count(ResourceType.Nail));
@@ -103,8 +85,8 @@ public class SurviveTests
             Game.World.StartNormal();
             Game.Run(0.1f);
             var crafting = Game.Get<Crafting>();
-            Game.Bag.Add(Stack(ResourceType.Wood, 5));
-            Game.Bag.Add(Stack(ResourceType.Stone, 5));
+            Game.Bag.Add(Game.Stack(ResourceType.Wood, 5));
+            Game.Bag.Add(Game.Stack(ResourceType.Stone, 5));
             crafting.DoThink();
             Game.Run(10.5f);
             var thought = Game.Bag.Items.OfType<ReceptItem>().Single();
@@ -129,7 +111,7 @@ public class SurviveTests
         using (new Game())
         {
             var gather = Game.Get<Gather>();
-            var fire = Placed("CampFire", 1f).GetComponent<CampFire>();
+            var fire = Game.Placed("CampFire", 1f).GetComponent<CampFire>();
             gather.UseFactory();
             Assert.True(fire.IsInProcess);
             Assert.True(fire.GetComponentInChildren<Light>());
@@ -152,7 +134,7 @@ public class SurviveTests
             Assert.Contains(fire.Items, i => i.ResourceType == ResourceType.Meat);
             Object.Destroy(fire.gameObject);
 
-            var box = Placed("WoodBox", 1f).GetComponent<Container>();
+            var box = Game.Placed("WoodBox", 1f).GetComponent<Container>();
             var can = new FoodItem { ResourceType = ResourceType.MeatCan, Count = 1, MaxCount = 10 };
             box.Items.Add(can);
             box.Items.Add(Game.Item(ResourceType.LetherBodyArmor, PapperDollSlotType.Armor));
@@ -230,7 +212,7 @@ public class SurviveTests
             Assert.Contains(GUI.Drawn, d => d.content == "97");
             Assert.Equal(50, GUI.Drawn.Count(d => d.content == "Icon/Blood"));
 
-            var fire = Placed("CampFire", 1f);
+            var fire = Game.Placed("CampFire", 1f);
             Game.Get<Gather>().UseFactory();
             Game.Run(2f);
             Assert.Equal(0.4965f, bleeding.Amount, 4);
@@ -286,8 +268,8 @@ public class SurviveTests
             Game.Run(0.02f);
             Assert.Equal(45f, arm.rotation.zAngle, 1);
 
-            Assert.NotEqual(Color.white, Placed("WoodBox", -2f).GetComponent<SpriteRenderer>().color);
-            var fire = Placed("CampFire", 2f);
+            Assert.NotEqual(Color.white, Game.Placed("WoodBox", -2f).GetComponent<SpriteRenderer>().color);
+            var fire = Game.Placed("CampFire", 2f);
             Assert.Equal(1, fire.transform.GetChild(1).GetComponent<ParticleSystem>().GetComponent<Renderer>().sortingOrder);
 
             Game.Use(Game.Item(ResourceType.HandFire, PapperDollSlotType.Light, 100));
@@ -296,7 +278,7 @@ public class SurviveTests
             Game.Run(0.1f);
             Assert.NotEqual(before, flame.localPosition);
 
-            var stairs = Placed("WoodStairs", 0);
+            var stairs = Game.Placed("WoodStairs", 0);
             Assert.False(stairs.GetComponent<EdgeCollider2D>().enabled);
             Assert.True(stairs.transform.GetChild(1).GetComponent<BoxCollider2D>().enabled);
         }
