@@ -211,6 +211,10 @@ public class SurviveTests
             Assert.Equal(0.499f, bleeding.Amount, 4);
             Assert.Contains(GUI.Drawn, d => d.content == "97");
             Assert.Equal(50, GUI.Drawn.Count(d => d.content == "Icon/Blood"));
+            Game.Get<UIInterractor>().isPaused = true;
+            Game.Run(0.02f);
+            Assert.Empty(GUI.Drawn);
+            Game.Get<UIInterractor>().isPaused = false;
 
             var fire = Game.Placed("CampFire", 1f);
             Game.Get<Gather>().UseFactory();

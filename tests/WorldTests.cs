@@ -118,6 +118,9 @@ public class StartTests
             var heights = World.HeightMap.ToArray();
             var mob = Game.World.Bioms.SelectMany(b => b.GetComponentsInChildren<BotControl>(true)).First();
             mob.HitPoints = 4;
+            var tree = Game.World.Bioms.SelectMany(b => b.GetComponentsInChildren<BaseResource>()).First();
+            tree._count = 1;
+            var treePlace = tree.transform.position;
             var mobPlace = mob.transform.position;
             var bag = Game.Bag.Items.Select(i => i.ResourceType + "x" + i.Count).ToArray();
             int recipes = Game.Get<Crafting>().AwailbeRecepts.Count;
@@ -142,6 +145,8 @@ public class StartTests
             Assert.NotEmpty(boxes);
             var restored = Game.World.Bioms.SelectMany(b => b.GetComponentsInChildren<BotControl>(true)).First(m => m.transform.position == mobPlace);
             Assert.Equal(4, restored.HitPoints);
+            // restored at 1, then grown by one at once (a resource starts its regrowth due)
+            Assert.Equal(2, Game.World.Bioms.SelectMany(b => b.GetComponentsInChildren<BaseResource>()).First(r => r.transform.position == treePlace)._count);
         }
     }
 
