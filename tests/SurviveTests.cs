@@ -270,7 +270,7 @@ public class SurviveTests
             Input.mousePosition = at + new Vector3(100, 100, 0);
             Input.SetMouseButton(0, true);
             Game.Run(0.02f);
-            Assert.Equal(45f, arm.rotation.zAngle, 1);
+            Assert.Equal(45f, arm.rotation.eulerAngles.z, 1);
 
             Assert.NotEqual(Color.white, Game.Placed("WoodBox", -2f).GetComponent<SpriteRenderer>().color);
             var fire = Game.Placed("CampFire", 2f);

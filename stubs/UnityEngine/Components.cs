@@ -49,10 +49,7 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public bool isPlaying { get; private set; }
-        public AudioClip lastPlayed { get; private set; }
-        public void Play() { isPlaying = true; }
-        public void PlayOneShot(AudioClip clip) { lastPlayed = clip; }
+        public void PlayOneShot(AudioClip clip) { }
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
     }
 

@@ -50,7 +50,6 @@ namespace UnityEngine
             Broadcast("OnGUI");
             GUI.End();
             Time.time += Time.deltaTime;
-            Time.frameCount++;
             foreach (var o in toDestroy.Where(o => o.destroyAt <= Time.time).ToList())
             {
                 toDestroy.Remove(o);
@@ -144,7 +143,6 @@ namespace UnityEngine
             Exceptions.Clear();
             Application.QuitRequested = false;
             Time.time = 0;
-            Time.frameCount = 0;
         }
     }
 
@@ -161,7 +159,6 @@ namespace UnityEngine
         public static float deltaTime = 0.02f;
         public static float fixedDeltaTime = 0.02f;
         public static float time;
-        public static int frameCount;
     }
 
     public static class Debug

@@ -35,7 +35,6 @@ namespace UnityEngine
         public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
         public Vector3 normalized { get { var m = magnitude; return m > 1e-5f ? this / m : zero; } }
         public void Normalize() { this = normalized; }
-        public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
         public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
@@ -73,8 +72,8 @@ namespace UnityEngine
             float s = (float)Math.Sin(half);
             return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
         }
-        /// <summary>Angle around z in degrees (the only rotation a 2D game makes).</summary>
-        public float zAngle { get { return (float)(2 * Math.Atan2(z, w) * Mathf.Rad2Deg); } }
+        /// <summary>The rotation around z in degrees, 0 to 360 (the only rotation a 2D game makes).</summary>
+        public Vector3 eulerAngles { get { return new Vector3(0, 0, (float)((2 * Math.Atan2(z, w) * Mathf.Rad2Deg + 360) % 360)); } }
     }
 
     public struct Color
@@ -125,7 +124,6 @@ namespace UnityEngine
     {
         static System.Random _random = new System.Random();
         public static void InitState(int seed) { _random = new System.Random(seed); }
-        public static float value { get { return (float)_random.NextDouble(); } }
         /// <summary>A float in [min, max], both included.</summary>
         public static float Range(float min, float max) { return min + (float)_random.NextDouble() * (max - min); }
         /// <summary>An int in [min, max); min when max equals it; with max below min, in (max, min].</summary>

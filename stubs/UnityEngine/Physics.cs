@@ -102,7 +102,6 @@ namespace UnityEngine
     public struct JointMotor2D
     {
         public float motorSpeed;
-        public float maxMotorTorque;
     }
 
     public class Joint2D : Behaviour
@@ -113,7 +112,6 @@ namespace UnityEngine
     public class WheelJoint2D : Joint2D
     {
         public JointMotor2D motor;
-        public bool useMotor;
     }
 
     public class DistanceJoint2D : Joint2D
