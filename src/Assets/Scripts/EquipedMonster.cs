@@ -41,9 +41,9 @@ public abstract class EquipedMonster : Zombee
         return item;
     }
 
-    protected void AddWeaponAmmoLoot(GameObject weapon)
+    protected void AddWeaponAmmoLoot(GameObject attached)
     {
-        var ranged = weapon.GetComponent<RangedWeapon>();
+        var ranged = attached.GetComponent<RangedWeapon>();
         var ammo = ranged ? World.Items.FirstOrDefault(c => c.ResourceType == ranged.GetAmmo()) : null;
         if (ammo != null)
             GetComponent<BotDrop>().Items.Add(ammo.Clone());

@@ -98,7 +98,7 @@ public class GenerateTerrain : MonoBehaviour
         return instance;
     }
 
-    private GameObject PutPlaced(BuildingSaveData data)
+    public GameObject PutBuild(BuildingSaveData data)
     {
         var instance = Put(Resources.Load<GameObject>(data.Prefab), data.Position, data.Flip);
         var builder = instance.GetComponent<Builder>();
@@ -131,14 +131,9 @@ public class GenerateTerrain : MonoBehaviour
         Put(Resources.Load<GameObject>("Drop"), position, 0).GetComponent<DropItem>().Item = item;
     }
 
-    public void PutBuild(BuildingSaveData data)
-    {
-        PutPlaced(data);
-    }
-
     public void PutContainer(ContainerSaveData data)
     {
-        PutPlaced(data).GetComponent<Container>().Items = data.Items;
+        PutBuild(data).GetComponent<Container>().Items = data.Items;
     }
 
     public void PutTransport(TransportSaveData data)
