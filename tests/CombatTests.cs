@@ -76,6 +76,8 @@ public class CombatTests
             Assert.Equal(1, weapon.cartriges);
             Assert.Equal(4, Game.Count(ResourceType.HandMadeBullet));
 
+            var shots = new System.Collections.Generic.List<Rigidbody2D>();
+            UnityEngine.Resources.Register("HandMadeBullet", () => { var shot = new GameObject("HandMadeBullet"); shots.Add(shot.AddComponent<Rigidbody2D>()); shots[shots.Count - 1].gravityScale = 0; return shot; });
             Game.Use(Game.Item(ResourceType.HandMadeAutoRifle, PapperDollSlotType.Weapon));
             Game.Bag.Add(new InvenotryItem { ResourceType = ResourceType.HandMadeMagazine, Count = 1, MaxCount = 10 });
             for (int i = 0; i < 30; i++)
@@ -85,6 +87,11 @@ public class CombatTests
             }
             Assert.Equal(10, Game.Control.rangedWeapon.cartriges);
             Assert.Equal(0, Game.Count(ResourceType.HandMadeMagazine));
+            Touch(deer.transform.position);
+            Game.Run(0.45f);
+            Input.touches = new Touch[0];
+            Assert.Equal(8, Game.Control.rangedWeapon.cartriges);
+            Assert.True(shots[2].velocity.y > shots[1].velocity.y, "the recoil lifts the second shot");
 
             int shells = 0;
             UnityEngine.Resources.Register("ShotGunShell", () => { shells++; var shell = new GameObject("ShotGunShell"); shell.AddComponent<Rigidbody2D>(); return shell; });
