@@ -155,16 +155,17 @@ namespace UnityEngine
         internal static void Step(float dt)
         {
             var colliders = Live<Collider2D>();
+            var bodyOf = colliders.ToDictionary(c => c, c => c.attachedRigidbody);
             var edges = colliders.OfType<EdgeCollider2D>().Where(e => !e.isTrigger).ToList();
             foreach (var body in Live<Rigidbody2D>())
             {
                 body.velocity += (gravity * body.gravityScale + body.force / Math.Max(body.mass, 0.0001f)) * dt;
                 body.force = Vector2.zero;
-                var own = colliders.Where(c => !c.isTrigger && !(c is EdgeCollider2D) && c.attachedRigidbody == body).ToList();
+                var own = colliders.Where(c => !c.isTrigger && !(c is EdgeCollider2D) && bodyOf[c] == body).ToList();
                 var pos = (Vector2)body.transform.position;
                 float below = own.Count > 0 ? pos.y - own.Min(c => c.Bottom) : 0;
                 var next = pos + body.velocity * dt;
-                foreach (var edge in edges.Where(e => e.attachedRigidbody != body && own.All(c => !Ignored(c, e))))
+                foreach (var edge in edges.Where(e => bodyOf[e] != body && own.All(c => !Ignored(c, e))))
                 {
                     float? ground = edge.HeightAt(next.x), before = edge.HeightAt(pos.x);
                     if (ground == null || before == null || pos.y - below < before.Value - 0.5f || next.y - below >= ground.Value) continue;
@@ -174,17 +175,17 @@ namespace UnityEngine
                 }
                 body.transform.position = new Vector3(next.x, next.y, body.transform.position.z);
             }
-            Contacts(colliders);
+            Contacts(colliders, bodyOf);
         }
 
-        static void Contacts(List<Collider2D> colliders)
+        static void Contacts(List<Collider2D> colliders, Dictionary<Collider2D, Rigidbody2D> bodyOf)
         {
             var now = new HashSet<(Collider2D, Collider2D)>();
-            var moving = colliders.Where(c => c.attachedRigidbody != null).ToList();
+            var moving = colliders.Where(c => bodyOf[c] != null).ToList();
             foreach (var a in moving)
                 foreach (var b in colliders)
                 {
-                    if (a == b || now.Contains((b, a)) || a.attachedRigidbody == b.attachedRigidbody || Ignored(a, b)) continue;
+                    if (a == b || now.Contains((b, a)) || bodyOf[a] == bodyOf[b] || Ignored(a, b)) continue;
                     if (Gap(a, b) <= ContactOffset) now.Add((a, b));
                 }
             foreach (var pair in now.Where(p => !touching.ContainsKey(p)).ToList())
