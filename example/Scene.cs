@@ -94,8 +94,12 @@ public static class Scene
         Add<MeeleAtack>(Player, m => { m.Tester = hand; m.SearchRadius = 0.5f; m.EnemyLayer = 1 << MobLayer; });
         Add<Crafting>(Player);
         var control = Player.GetComponent<PlayerControl>();
-        Add<Survive>(Player, s => s.Effects = Enum.GetValues(typeof(AggressiveEffectType)).Cast<AggressiveEffectType>()
-            .Select(t => new AggressiveEffets { Type = t, PlayerControl = control }).ToArray());
+        Add<Survive>(Player, s =>
+        {
+            s.HungerSpeed = 0.004f;
+            s.Effects = Enum.GetValues(typeof(AggressiveEffectType)).Cast<AggressiveEffectType>()
+                .Select(t => new AggressiveEffets { Type = t, PlayerControl = control }).ToArray();
+        });
         Add<LadderHelper>(Player);
         var placer = Make("Placer", Player.transform);
         placer.transform.localPosition = new Vector3(1.28f, 0, 0);
@@ -141,7 +145,10 @@ public static class Scene
                 new EnemyEquipiment { Place = "Body", Host = Make("BodyHost", go.transform).transform, EqupimentByLevel = ByLevel(ResourceType.LetherBodyArmor) },
                 new EnemyEquipiment { Place = "Head", Host = Make("HeadHost", go.transform).transform, EqupimentByLevel = ByLevel(ResourceType.PilotHelmet) },
             };
-            monster.Weapons = new EnemyEquipiment { Host = Make("GunHost", go.transform).transform, EqupimentByLevel = ByLevel(ResourceType.HandMadeGun) };
+            // a mob faces left at scale 1 (BotControl), so its gun is turned to the left
+            var gunHost = Make("GunHost", go.transform).transform;
+            gunHost.localScale = new Vector3(-1, 1, 1);
+            monster.Weapons = new EnemyEquipiment { Host = gunHost, EqupimentByLevel = ByLevel(ResourceType.HandMadeGun) };
             monster.Instruments = new EnemyEquipiment { Host = Make("HandHost", go.transform).transform, EqupimentByLevel = ByLevel(ResourceType.StoneHatchet) };
             monster.LowPart = new[] { go.GetComponent<SpriteRenderer>() };
             monster.HighPart = new SpriteRenderer[0];
@@ -257,6 +264,7 @@ public static class Scene
         Register("Town", () =>
         {
             var go = Biom("Town", 1, 0, new[] { Prefab("Tree") }, 2, new[] { Prefab("Zombee") }, 2);
+            Add<RangedWeaponContainer>(go, "WeaponRack");
             Add<BiomBuilder>(go, b =>
             {
                 b.Basements = new[] { Prefab("WoodBasement") };
@@ -328,7 +336,7 @@ public static class Scene
     static GameObject Aggressive<T>(string name) where T : AnimalAggrssiveBase
     {
         var go = Mob(name);
-        Add<BotDrop>(go, d => d.Loot = new[] { ResourceType.Cloth, ResourceType.Wood });
+        Add<BotDrop>(go, d => d.Loot = new[] { ResourceType.Cord, ResourceType.Wood });
         Add<MeeleAtack>(go, m => { m.Tester = go.transform; m.SearchRadius = 0.6f; m.EnemyLayer = (1 << GroundLayer) | (1 << DoorLayer); });
         var claws = Make("Claws", go.transform);
         Add<SpriteRenderer>(claws, r => r.enabled = false);
@@ -399,6 +407,7 @@ public static class Scene
         var go = Make(name, null, tag, layer);
         Add<SpriteRenderer>(go);
         Add<BoxCollider2D>(go, c => c.size = size);
+        Add<Rigidbody2D>(go, b => b.constraints = RigidbodyConstraints2D.FreezeAll);
         Add<T>(go, b => b.ResourceType = type);
         return go;
     }

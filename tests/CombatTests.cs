@@ -174,6 +174,7 @@ public class CombatTests
             Game.Run(4f);
             Assert.True(Game.Control.HitPoints < 50);
             Assert.True(zombee.weapon.GetComponent<SpriteRenderer>().enabled);
+            Assert.NotEmpty(zombee.GetComponent<BotDrop>().Items);
 
             var far = Mob("Zombee", 14f).GetComponent<Zombee>();
             var door = Game.Placed("WoodDoor", 14.4f);
@@ -181,6 +182,9 @@ public class CombatTests
             Assert.False(far.playerIsFound);
             Game.Run(11f);
             Assert.True(door.GetComponent<Gate>().IsOpen);
+            door.GetComponent<DammageGate>().HitPoints = 1;
+            Game.Run(11f);
+            Assert.True(door.GetComponent<Gate>().IsOpen, "a mob leaves an open door alone");
         }
     }
 
@@ -193,6 +197,8 @@ public class CombatTests
             float x = (danger.StartIndex + danger.Width / 2) * World.TileWidth;
             Game.Player.transform.position = new Vector3(x, danger.GetHeight(x) + 1.5f, 0);
             Game.Run(1f);
+            foreach (var other in danger.GetComponentsInChildren<BotControl>())
+                Object.Destroy(other.gameObject);
             var monster = Mob("LeveledMonster", 5f);
             Assert.Equal(1 + (3 + 2) / 4f, monster.GetComponent<Dammage>().Armor);
             Assert.NotNull(monster.GetComponentInChildren<Instrument>());
@@ -200,6 +206,9 @@ public class CombatTests
             Assert.Contains(monster.GetComponent<BotDrop>().Items, i => i.ResourceType == ResourceType.HandMadeBullet);
             Assert.True(monster.GetComponent<LeveledMonster>().playerIsFound);
             Assert.Equal(0, gun.cartriges);
+            Game.Run(0.5f);
+            Assert.Equal(0, monster.GetComponent<Dammage>().SummaryDammage);
+            Assert.True(Game.Control.HitPoints < 50, "its bullet hits the player");
         }
     }
 
@@ -245,12 +254,13 @@ public class CombatTests
     {
         using (new Game())
         {
-            var holder = new GameObject("Rack").AddComponent<RangedWeaponContainer>();
+            var town = Game.World.Bioms.First(b => b.GetComponent<BiomBuilder>());
+            town.gameObject.SetActive(true);
             Game.Run(0.02f);
+            var holder = town.GetComponentInChildren<RangedWeaponContainer>(true);
             Assert.Equal("HandMadeGun(Clone)", holder.Weapon.name);
+            Assert.Same(holder.transform, holder.Weapon.transform.parent);
             Assert.NotSame(UnityEngine.Resources.Load<RangedWeapon>("HandMadeGun"), holder.Weapon);
-            // The copy stands alone: its own Start looks for a holder two parents up, as in Unity.
-            Engine.Exceptions.Clear();
         }
     }
 }

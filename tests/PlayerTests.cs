@@ -15,6 +15,11 @@ public class PlayerTests
             int middle = bioms.Length / 2;
             Assert.Equal(new[] { middle - 1, middle, middle + 1 }, Enumerable.Range(0, bioms.Length).Where(i => bioms[i].gameObject.activeSelf));
 
+            var line = bioms[middle].GetComponent<EdgeCollider2D>().points[10];
+            player.position = new Vector3(line.x, line.y + 0.8f - 0.64f, 0);
+            Game.Run(0.5f);
+            Assert.True(player.position.y > line.y + 0.7f, "ground that cuts him pushes him up");
+
             float x = player.position.x;
             Input.SetAxis("Horizontal", -1);
             Game.Run(0.5f);
@@ -30,15 +35,25 @@ public class PlayerTests
             Assert.False(bioms[middle - 1].gameObject.activeSelf);
 
             Input.SetAxis("Horizontal", 0);
+            Game.Run(0.1f);
+            x = player.position.x;
+            Game.Run(0.5f);
+            Assert.Equal(x, player.position.x, 1);
             Input.SetAxis("Vertical", 1);
             Game.Run(0.04f);
             Assert.True(body.velocity.y > 0);
+            Input.SetAxis("Vertical", 0);
+            Game.Run(1f);
+            Assert.Equal(0f, body.velocity.y);
             Input.SetAxis("Vertical", -1);
             Game.Run(1f);
             Assert.True(Game.Control.Stealth);
             Assert.Equal(0f, body.velocity.y);
-            Assert.Equal(Game.World.GetBiom(player.position.x).GetComponent<GenerateTerrain>().GetHeight(player.position.x) + 0.8f, player.position.y, 0);
+            var ground = Game.World.GetBiom(player.position.x).GetComponent<EdgeCollider2D>().points.Where(p => System.Math.Abs(p.x - player.position.x) < 0.64f).ToArray();
+            Assert.InRange(player.position.y - 0.8f, ground.Min(p => p.y), ground.Max(p => p.y));
+            Input.SetAxis("Vertical", 0);
             Game.Run(1f);
+            Assert.False(Game.Control.Stealth);
             Assert.Equal(player.position.x, Camera.main.transform.position.x, 0);
         }
     }

@@ -137,6 +137,7 @@ public class SurviveTests
             var box = Game.Placed("WoodBox", 1f).GetComponent<Container>();
             var can = new FoodItem { ResourceType = ResourceType.MeatCan, Count = 1, MaxCount = 10 };
             box.Items.Add(can);
+            box.Items.Add(Game.Stack(ResourceType.Cord, 2));
             box.Items.Add(Game.Item(ResourceType.LetherBodyArmor, PapperDollSlotType.Armor));
             gather.OpenContainer();
             Assert.True(box.IsContainerOpen);
@@ -149,6 +150,7 @@ public class SurviveTests
             box.TakeAll();
             Assert.Empty(box.Items);
             Assert.Equal(15, Game.Count(ResourceType.Cloth));
+            Assert.Equal(17, Game.Count(ResourceType.Cord));
             Assert.Equal(1, Game.Count(ResourceType.LetherBodyArmor));
             Game.Player.transform.position += new Vector3(5, 0, 0);
             Game.Run(0.1f);
@@ -198,7 +200,7 @@ public class SurviveTests
         using (new Game())
         {
             var survive = Game.Get<Survive>();
-            Assert.True(survive.Hunger > 0);
+            Assert.True(survive.Hunger > 0.001f, "hunger grows in play");
             survive.Hunger = 1;
             Game.Run(5.1f);
             Assert.Equal(49, Game.Control.HitPoints);
@@ -241,7 +243,7 @@ public class SurviveTests
             Game.Control.RespawnPoint = respawn;
             Game.Get<Survive>().Hunger = 0.5f;
             Game.Get<Survive>().Effects[1].Amount = 0.3f;
-            Game.Control.HitPoints = -1;
+            Game.Control.HitPoints = 0;
             Game.Run(0.02f);
             Assert.Equal(Game.Control.MaxHitPoints, Game.Control.HitPoints);
             Assert.Equal(respawn.x, Game.Player.transform.position.x, 1);

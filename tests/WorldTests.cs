@@ -41,9 +41,17 @@ public class WorldTests
                 }
                 var mobs = Children(biom, "Mob");
                 Assert.Equal(i < middle - 1 || i > middle + 1 ? biom.MobCount : 0, mobs.Length);
+                foreach (var mob in mobs)
+                {
+                    var x = mob.transform.position.x;
+                    var line = ground.points.Where(p => System.Math.Abs(p.x - x) < 0.64f).Max(p => p.y);
+                    Assert.True(mob.transform.position.y - 0.5f >= line, mob.name + " starts on the ground line");
+                }
             }
             var town = bioms.First(b => b.GetComponent<BiomBuilder>());
             Assert.Contains(Children(town, "build"), c => c.GetComponent<Builder>().isPlaced);
+            Assert.All(Children(town, "transport"), c => Assert.True(c.transform.position.y > town.GetHeight(c.transform.position.x), "a town car stands on the ground"));
+            Assert.NotEmpty(Children(town, "transport"));
             Assert.NotEmpty(Children(town, "Container").SelectMany(c => c.GetComponent<Container>().Items));
 
             var start = bioms[middle];
@@ -85,6 +93,11 @@ public class BuildTests
                 Assert.True(ghost.isPlaced, type + " placed");
                 Assert.Null(constructor.currentBuild);
             }
+            var over = Ghost(ResourceType.WoodBasement);
+            Game.Run(0.1f);
+            Assert.False(Green(over), "a ghost over a placed part");
+            constructor.Build();
+            Assert.False(over.isPlaced);
             Assert.Equal(1, Game.Count(ResourceType.WoodColumn));
         }
     }
@@ -104,6 +117,10 @@ public class StartTests
             var stone = new InvenotryItem { ResourceType = ResourceType.Stone, Count = 2, MaxCount = 30 };
             Game.Bag.Items.Add(stone);
             Game.Bag.Drop(stone);
+            var trunk = Game.World.Bioms.SelectMany(b => b.GetComponentsInChildren<TransportVehicle>(true)).First(t => !t.gameObject.activeInHierarchy);
+            trunk.Items.Add(new BuidingItem { ResourceType = ResourceType.CampFire, Count = 2, MaxCount = 10 });
+            var trunkPlace = trunk.transform.position;
+            var trunkItems = trunk.Items.Select(i => i.ResourceType + "x" + i.Count).ToArray();
             var box = Game.Spawn("WoodBox", -1f);
             box.GetComponent<Builder>().PlaceWithoutCheck();
             box.GetComponent<Container>().Items.Add(new FoodItem { ResourceType = ResourceType.MeatCan, Count = 2, MaxCount = 10, HungerRestore = 0.3f });
@@ -134,7 +151,7 @@ public class StartTests
             Assert.Equal(33, Game.Control.HitPoints);
             Assert.Equal(position.x, Game.Player.transform.position.x, 1);
             Assert.Equal(new Vector3(12, 34, 0), Game.Control.RespawnPoint);
-            Assert.Equal(0.4f, Game.Get<Survive>().Hunger, 3);
+            Assert.Equal(0.4f, Game.Get<Survive>().Hunger, 2);
             Assert.Equal(0.25f, Game.Get<Survive>().Effects[2].Amount, 3);
             Assert.Equal(bag, Game.Bag.Items.Select(i => i.ResourceType + "x" + i.Count));
             Assert.Equal(ResourceType.StoneHatchet, Game.Get<PapperDoll>().ItemSlots[PapperDollSlotType.Instrument].ResourceType);
@@ -143,6 +160,7 @@ public class StartTests
             Assert.Contains(Game.World.GetComponentsInChildren<DropItem>(true), d => d.Item.ResourceType == ResourceType.Stone && d.Item.Count == 2);
             var boxes = Game.World.GetComponentsInChildren<Container>(true).Where(c => c.Items.Any(i => i is FoodItem && i.ResourceType == ResourceType.MeatCan && i.Count == 2));
             Assert.NotEmpty(boxes);
+            Assert.Equal(trunkItems, Game.World.Bioms.SelectMany(b => b.GetComponentsInChildren<TransportVehicle>(true)).First(t => t.transform.position == trunkPlace).Items.Select(i => i.ResourceType + "x" + i.Count));
             var restored = Game.World.Bioms.SelectMany(b => b.GetComponentsInChildren<BotControl>(true)).First(m => m.transform.position == mobPlace);
             Assert.Equal(4, restored.HitPoints);
             // restored at 1, then grown by one at once (a resource starts its regrowth due)

@@ -33,6 +33,7 @@ namespace UnityEngine
         {
             inFrame = true;
             Time.deltaTime = Time.fixedDeltaTime;
+            DestroyDue();
             for (int i = 0; i < registry.Count; i++)
             {
                 if (registry[i] is MonoBehaviour m && !m.started && Runs(m))
@@ -50,14 +51,20 @@ namespace UnityEngine
             Broadcast("OnGUI");
             GUI.End();
             Time.time += Time.deltaTime;
+            DestroyDue();
+            inFrame = false;
+            if (loadPending) LoadScene();
+        }
+
+        /// <summary>The destroys that are due: those of this frame, and those the host asked for between frames.</summary>
+        static void DestroyDue()
+        {
             foreach (var o in toDestroy.Where(o => o.destroyAt <= Time.time).ToList())
             {
                 toDestroy.Remove(o);
                 if (!o.destroyed) o.DestroyNow();
             }
             registry.RemoveAll(c => c.destroyed);
-            inFrame = false;
-            if (loadPending) LoadScene();
         }
 
         /// <summary>Runs frames for the given seconds of game time.</summary>

@@ -37,6 +37,13 @@ namespace UnityEngine
             }
             throw new NotSupportedException("Instantiate of " + original);
         }
+        /// <summary>A copy held under the parent, at the original's local place.</summary>
+        public static T Instantiate<T>(T original, Transform parent) where T : Object
+        {
+            var copy = Instantiate(original);
+            ((copy as GameObject) ?? ((Component)(Object)copy).gameObject).transform.SetParent(parent, false);
+            return copy;
+        }
         public static void Destroy(Object obj) { Destroy(obj, 0); }
         public static void Destroy(Object obj, float t)
         {

@@ -1,5 +1,6 @@
 // A plain stand-in for the Unity engine: 2D physics without a solver. Bodies move by their velocity
-// and fall, rest (with friction) on edge colliders below them, and colliders that touch get the enter/exit messages.
+// and fall, rest (with friction) on edge colliders below them or that cut them, and colliders that touch get the
+// enter/exit messages.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,11 +14,15 @@ namespace UnityEngine
         public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
     }
 
+    public enum RigidbodyConstraints2D { None = 0, FreezeAll = 7 }
+
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
         public float mass = 1;
         public float gravityScale = 1;
+        /// <summary>FreezeAll: nothing moves the body (but its own transform), it still touches others.</summary>
+        public RigidbodyConstraints2D constraints;
         internal Vector2 force;
         public void AddForce(Vector2 f) { force += f; }
     }
@@ -32,6 +37,10 @@ namespace UnityEngine
         internal abstract float Distance(Vector2 point);
         /// <summary>The shape's lowest point below the transform's position.</summary>
         internal virtual float Bottom { get { return transform.position.y; } }
+        /// <summary>The shape's highest point.</summary>
+        internal virtual float Top { get { return transform.position.y; } }
+        /// <summary>The smallest world box around the shape.</summary>
+        internal abstract (Vector2 min, Vector2 max) Bounds { get; }
     }
 
     public class BoxCollider2D : Collider2D
@@ -45,6 +54,8 @@ namespace UnityEngine
             return (float)Math.Sqrt(dx * dx + dy * dy);
         }
         internal override float Bottom { get { return Center.y - Half.y; } }
+        internal override float Top { get { return Center.y + Half.y; } }
+        internal override (Vector2 min, Vector2 max) Bounds { get { var c = Center; var h = Half; return (c - h, c + h); } }
         internal Vector2[] Corners { get { var c = Center; var h = Half; return new[] { new Vector2(c.x - h.x, c.y - h.y), new Vector2(c.x + h.x, c.y - h.y), new Vector2(c.x + h.x, c.y + h.y), new Vector2(c.x - h.x, c.y + h.y) }; } }
     }
 
@@ -54,6 +65,8 @@ namespace UnityEngine
         internal float WorldRadius { get { return Math.Abs(radius * transform.lossyScale.x); } }
         internal override float Distance(Vector2 p) { return Math.Max(Vector2.Distance(p, Center) - WorldRadius, 0); }
         internal override float Bottom { get { return Center.y - WorldRadius; } }
+        internal override float Top { get { return Center.y + WorldRadius; } }
+        internal override (Vector2 min, Vector2 max) Bounds { get { var r = new Vector2(WorldRadius, WorldRadius); return (Center - r, Center + r); } }
     }
 
     public class EdgeCollider2D : Collider2D
@@ -62,6 +75,12 @@ namespace UnityEngine
         internal Vector2[] World
         {
             get { var s = transform.lossyScale; var p = transform.position; return points.Select(q => new Vector2(p.x + (q.x + offset.x) * s.x, p.y + (q.y + offset.y) * s.y)).ToArray(); }
+        }
+        /// <summary>The world points, taken once a physics step.</summary>
+        internal Vector2[] line;
+        internal override (Vector2 min, Vector2 max) Bounds
+        {
+            get { return (new Vector2(line.Min(q => q.x), line.Min(q => q.y)), new Vector2(line.Max(q => q.x), line.Max(q => q.y))); }
         }
         internal override float Distance(Vector2 p)
         {
@@ -73,7 +92,7 @@ namespace UnityEngine
         /// <summary>The line's height at world x, or null beyond its ends.</summary>
         internal float? HeightAt(float x)
         {
-            var w = World;
+            var w = line;
             for (int i = 0; i + 1 < w.Length; i++)
             {
                 float x0 = Math.Min(w[i].x, w[i + 1].x), x1 = Math.Max(w[i].x, w[i + 1].x);
@@ -156,19 +175,21 @@ namespace UnityEngine
         {
             var colliders = Live<Collider2D>();
             var bodyOf = colliders.ToDictionary(c => c, c => c.attachedRigidbody);
+            foreach (var edge in colliders.OfType<EdgeCollider2D>())
+                edge.line = edge.World;
             var edges = colliders.OfType<EdgeCollider2D>().Where(e => !e.isTrigger).ToList();
-            foreach (var body in Live<Rigidbody2D>())
+            foreach (var body in Live<Rigidbody2D>().Where(b => b.constraints != RigidbodyConstraints2D.FreezeAll))
             {
                 body.velocity += (gravity * body.gravityScale + body.force / Math.Max(body.mass, 0.0001f)) * dt;
                 body.force = Vector2.zero;
                 var own = colliders.Where(c => !c.isTrigger && !(c is EdgeCollider2D) && bodyOf[c] == body).ToList();
                 var pos = (Vector2)body.transform.position;
-                float below = own.Count > 0 ? pos.y - own.Min(c => c.Bottom) : 0;
+                float below = own.Count > 0 ? pos.y - own.Min(c => c.Bottom) : 0, top = own.Count > 0 ? own.Max(c => c.Top) : pos.y;
                 var next = pos + body.velocity * dt;
                 foreach (var edge in edges.Where(e => bodyOf[e] != body && own.All(c => !Ignored(c, e))))
                 {
                     float? ground = edge.HeightAt(next.x), before = edge.HeightAt(pos.x);
-                    if (ground == null || before == null || pos.y - below < before.Value - 0.5f || next.y - below >= ground.Value) continue;
+                    if (ground == null || before == null || top < before.Value || next.y - below >= ground.Value) continue;
                     next.y = ground.Value + below;
                     float slowed = Math.Max(0, Math.Abs(body.velocity.x) - Friction * -gravity.y * dt);
                     body.velocity = new Vector2(Math.Sign(body.velocity.x) * slowed, Math.Max(body.velocity.y, 0));
@@ -181,12 +202,14 @@ namespace UnityEngine
         static void Contacts(List<Collider2D> colliders, Dictionary<Collider2D, Rigidbody2D> bodyOf)
         {
             var now = new HashSet<(Collider2D, Collider2D)>();
-            var moving = colliders.Where(c => bodyOf[c] != null).ToList();
-            foreach (var a in moving)
-                foreach (var b in colliders)
+            var all = colliders.ToArray();
+            var bounds = all.Select(c => c.Bounds).ToArray();
+            var body = all.Select(c => bodyOf[c]).ToArray();
+            for (int i = 0; i < all.Length; i++)
+                for (int j = 0; j < all.Length && body[i] != null; j++)
                 {
-                    if (a == b || now.Contains((b, a)) || bodyOf[a] == bodyOf[b] || Ignored(a, b)) continue;
-                    if (Gap(a, b) <= ContactOffset) now.Add((a, b));
+                    if (i == j || Apart(bounds[i], bounds[j]) || body[i] == body[j] || now.Contains((all[j], all[i])) || Ignored(all[i], all[j])) continue;
+                    if (Gap(all[i], all[j]) <= ContactOffset) now.Add((all[i], all[j]));
                 }
             foreach (var pair in now.Where(p => !touching.ContainsKey(p)).ToList())
             {
@@ -219,7 +242,12 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Distance between two shapes, 0 where they overlap.</summary>
+        static bool Apart((Vector2 min, Vector2 max) a, (Vector2 min, Vector2 max) b)
+        {
+            return a.min.x > b.max.x + ContactOffset || b.min.x > a.max.x + ContactOffset || a.min.y > b.max.y + ContactOffset || b.min.y > a.max.y + ContactOffset;
+        }
+
+        /// <summary>Distance between two shapes, 0 where they overlap (a line's far segments are not measured).</summary>
         static float Gap(Collider2D a, Collider2D b)
         {
             if (a is EdgeCollider2D && b is EdgeCollider2D) return float.MaxValue;
@@ -228,11 +256,12 @@ namespace UnityEngine
             var box = (BoxCollider2D)b;
             if (a is CircleCollider2D c) return Math.Max(box.Distance(c.Center) - c.WorldRadius, 0);
             if (a is BoxCollider2D other) return BoxGap(box, other);
-            var line = ((EdgeCollider2D)a).World;
+            var line = ((EdgeCollider2D)a).line;
             var corners = box.Corners;
             float best = float.MaxValue;
             for (int i = 0; i + 1 < line.Length; i++)
             {
+                if (Math.Max(line[i].x, line[i + 1].x) < corners[0].x - ContactOffset || Math.Min(line[i].x, line[i + 1].x) > corners[1].x + ContactOffset) continue;
                 best = Math.Min(best, Math.Min(box.Distance(line[i]), box.Distance(line[i + 1])));
                 for (int k = 0; k < 4; k++)
                 {

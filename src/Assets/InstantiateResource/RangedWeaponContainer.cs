@@ -8,7 +8,7 @@ public class RangedWeaponContainer : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        Weapon = Instantiate(Resources.Load<RangedWeapon>(WeaponName));
+        Weapon = Instantiate(Resources.Load<RangedWeapon>(WeaponName), transform);
     }
 
     // Update is called once per frame

@@ -34,7 +34,7 @@ public class AnimalAggrssiveBase : MonoBehaviour
         {
             if (meeleAtack.Target.gameObject == Player)
                 Attack(Time.deltaTime, meeleAtack.Target);
-            else if (meeleAtack.Target.tag == "door")
+            else if (meeleAtack.Target.tag == "door" && !meeleAtack.Target.GetComponent<Gate>().IsOpen)
                 DoorFound(meeleAtack.Target.gameObject);
         }
     }

@@ -39,7 +39,7 @@ public class Container : InventoryBase
         {
             _inventory.Add(invenotryItem);
         }
-        Items.RemoveAll(c => c.Count > 0);
+        Items.Clear();
     }
 
     public void Open(Inventory inventory)

@@ -417,18 +417,12 @@ public class PlayerControl : MonoBehaviour
         HitPoints -= dammage.Bleeding;
 
         float vert = Input.GetAxis("Vertical");
-        if (Math.Abs(vert) > 0.05f)
-        {
-            moveVector = new Vector2(moveVector.x, vert);
-        }
+        moveVector = new Vector2(moveVector.x, Math.Abs(vert) > 0.05f ? vert : 0f);
         animator.SetFloat("Vertical", moveVector.y);
 
         float hor = Input.GetAxis("Horizontal");
 
-        if (Math.Abs(hor) > 0.05f)
-        {
-            moveVector = new Vector2(hor, moveVector.y);
-        }
+        moveVector = new Vector2(Math.Abs(hor) > 0.05f ? hor : 0f, moveVector.y);
 
         if (!isRide || !gather.FoundetTransport)
             Move(moveVector);

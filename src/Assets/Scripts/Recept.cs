@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
+using System.Xml.Serialization;
 
 public class Crafting : MonoBehaviour
 {
@@ -164,7 +165,7 @@ public class Recept
 {
 	public bool IsNeedWorckBench = false;
 	public SerializableDictionary<ResourceType, int> Components = new SerializableDictionary<ResourceType, int>();
-	[System.Xml.Serialization.XmlElement(typeof(InvenotryItem)), System.Xml.Serialization.XmlElement(typeof(PapperDollItem)), System.Xml.Serialization.XmlElement(typeof(BuidingItem)), System.Xml.Serialization.XmlElement(typeof(MedicalItem)), System.Xml.Serialization.XmlElement(typeof(ReceptItem)), System.Xml.Serialization.XmlElement(typeof(FoodItem))]
+	[XmlElement(typeof(InvenotryItem)), XmlElement(typeof(PapperDollItem)), XmlElement(typeof(BuidingItem)), XmlElement(typeof(MedicalItem)), XmlElement(typeof(ReceptItem)), XmlElement(typeof(FoodItem))]
 	public InvenotryItem Result = new InvenotryItem();
 	public float SpentTime = 0;
 

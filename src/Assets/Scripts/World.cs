@@ -331,7 +331,7 @@ public class World : MonoBehaviour
         if (lightIntensity > 7f) lightIntensity = 8f;
         _lite.intensity = lightIntensity;
         Camera.main.backgroundColor = new Color(131f * heihtOfSin / baseLight, 150f * heihtOfSin / baseLight, 208f * heihtOfSin / baseLight);
-        if (Player.GetComponent<PlayerControl>().HitPoints < 0f && gameMode > 0)
+        if (Player.GetComponent<PlayerControl>().HitPoints <= 0f && gameMode > 0)
         {
             this.PlayerRespawn();
         }
@@ -542,9 +542,9 @@ public class World : MonoBehaviour
     {
         Debug.Log(this.Bioms[i].transform.GetChild(j).gameObject);
         List<InvenotryItem> items = new List<InvenotryItem>();
-        if (this.Bioms[i].transform.GetChild(j).GetComponentInChildren<TransportVehicle>())
+        if (this.Bioms[i].transform.GetChild(j).GetComponentInChildren<TransportVehicle>(true))
         {
-            items = this.Bioms[i].transform.GetChild(j).GetComponentInChildren<TransportVehicle>().Items.ToList();
+            items = this.Bioms[i].transform.GetChild(j).GetComponentInChildren<TransportVehicle>(true).Items.ToList();
         }
         save.Transports.Add(new TransportSaveData()
         {

@@ -1262,7 +1262,7 @@ public class BiomBuilder : MonoBehaviour
             var r = Random.Range(0, 10);
             if (r > 6)
             {
-                PutTransport(positionX - 3, platformHeight + 0.1f, item);
+                PutTransport(positionX - 3, positionY + platformHeight + 0.1f, item);
             }
         }
 

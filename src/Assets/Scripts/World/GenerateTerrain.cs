@@ -69,21 +69,29 @@ public class GenerateTerrain : MonoBehaviour
     public void Generate(List<Vector2> edges)
     {
         GenerateTile(edges);
-        Populate(ResourcePrefabs, ResourceCount, 0f);
+        Populate(ResourcePrefabs, ResourceCount, GetHeight);
     }
 
     public void GenerateLife()
     {
-        Populate(MobPrefabs, MobCount, 0.5f);
+        Populate(MobPrefabs, MobCount, x => GetGroundLine(x) + 0.5f);
     }
 
-    private void Populate(GameObject[] prefabs, int count, float above)
+    /// <summary>
+    /// Самая высокая точка линии земли (EdgeCollider2D) в пределах тайла от x: по ней ходят тела
+    /// </summary>
+    private float GetGroundLine(float x)
+    {
+        return GetComponent<EdgeCollider2D>().points.Where(c => Mathf.Abs(c.x + transform.position.x - x) < World.TileWidth).Max(c => c.y) + transform.position.y;
+    }
+
+    private void Populate(GameObject[] prefabs, int count, System.Func<float, float> height)
     {
         if (prefabs.Length < 1) return;
         for (int i = 0; i < count; i++)
         {
             float x = Random.Range(StartIndex + 1, StartIndex + Width - 1) * World.TileWidth;
-            Put(prefabs[Random.Range(0, prefabs.Length)], new Vector2(x, GetHeight(x) + above), 1);
+            Put(prefabs[Random.Range(0, prefabs.Length)], new Vector2(x, height(x)), 1);
         }
     }
 
