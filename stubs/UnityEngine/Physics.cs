@@ -175,9 +175,10 @@ namespace UnityEngine
         {
             var colliders = Live<Collider2D>();
             var bodyOf = colliders.ToDictionary(c => c, c => c.attachedRigidbody);
-            foreach (var edge in colliders.OfType<EdgeCollider2D>())
+            var lines = colliders.OfType<EdgeCollider2D>().ToList();
+            foreach (var edge in lines)
                 edge.line = edge.World;
-            var edges = colliders.OfType<EdgeCollider2D>().Where(e => !e.isTrigger).ToList();
+            var edges = lines.Where(e => !e.isTrigger).ToList();
             foreach (var body in Live<Rigidbody2D>().Where(b => b.constraints != RigidbodyConstraints2D.FreezeAll))
             {
                 body.velocity += (gravity * body.gravityScale + body.force / Math.Max(body.mass, 0.0001f)) * dt;
@@ -206,11 +207,14 @@ namespace UnityEngine
             var bounds = all.Select(c => c.Bounds).ToArray();
             var body = all.Select(c => bodyOf[c]).ToArray();
             for (int i = 0; i < all.Length; i++)
-                for (int j = 0; j < all.Length && body[i] != null; j++)
+            {
+                if (body[i] == null) continue;
+                for (int j = 0; j < all.Length; j++)
                 {
                     if (i == j || Apart(bounds[i], bounds[j]) || body[i] == body[j] || now.Contains((all[j], all[i])) || Ignored(all[i], all[j])) continue;
                     if (Gap(all[i], all[j]) <= ContactOffset) now.Add((all[i], all[j]));
                 }
+            }
             foreach (var pair in now.Where(p => !touching.ContainsKey(p)).ToList())
             {
                 touching[pair] = true;
