@@ -231,8 +231,9 @@ public static class Scene
             Add<BoxCollider2D>(go, c => c.size = new Vector2(3f, 1f));
             foreach (var x in new[] { -1f, 1f })
             {
-                var wheel = Add<Rigidbody2D>(go, "Wheel", b => b.gravityScale = 0);
+                var wheel = Add<Rigidbody2D>(go, "Wheel");
                 wheel.transform.localPosition = new Vector3(x, -0.5f, 0);
+                Add<CircleCollider2D>(wheel.gameObject, c => c.radius = 0.3f);
                 Add<WheelJoint2D>(go, j => j.connectedBody = wheel);
             }
             Add<TransportDammage>(go);

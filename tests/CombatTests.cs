@@ -11,6 +11,16 @@ public class CombatTests
         return mob;
     }
 
+    /// <summary>Holds the reload button for 0.6 s.</summary>
+    static void Reload()
+    {
+        for (int i = 0; i < 30; i++)
+        {
+            Game.Control.DoReload();
+            Game.Run(0.02f);
+        }
+    }
+
     static void Touch(Vector3 world)
     {
         Input.touches = new[] { new Touch { fingerId = 0, position = Camera.main.WorldToScreenPoint(world), phase = TouchPhase.Began } };
@@ -62,17 +72,14 @@ public class CombatTests
             Assert.Equal(-1, Game.Player.transform.localScale.x);
             Assert.Equal(0, weapon.cartriges);
             Game.Run(0.5f);
-            Assert.Equal(3f, deer.SummaryDammage);
+            // speed² × mass × Dammage = 400 × 0.01 × 3, held between Dammage (3) and 1 + speed² × mass (5)
+            Assert.Equal(5f, deer.SummaryDammage, 3);
             Game.Run(0.5f);
             Assert.False(Object.FindObjectOfType<Bullet>());
             Input.touches = new Touch[0];
 
             Game.Bag.Add(new InvenotryItem { ResourceType = ResourceType.HandMadeBullet, Count = 5, MaxCount = 30 });
-            for (int i = 0; i < 30; i++)
-            {
-                Game.Control.DoReload();
-                Game.Run(0.02f);
-            }
+            Reload();
             Assert.Equal(1, weapon.cartriges);
             Assert.Equal(4, Game.Count(ResourceType.HandMadeBullet));
 
@@ -80,11 +87,7 @@ public class CombatTests
             UnityEngine.Resources.Register("HandMadeBullet", () => { var shot = new GameObject("HandMadeBullet"); shots.Add(shot.AddComponent<Rigidbody2D>()); shots[shots.Count - 1].gravityScale = 0; return shot; });
             Game.Use(Game.Item(ResourceType.HandMadeAutoRifle, PapperDollSlotType.Weapon));
             Game.Bag.Add(new InvenotryItem { ResourceType = ResourceType.HandMadeMagazine, Count = 1, MaxCount = 10 });
-            for (int i = 0; i < 30; i++)
-            {
-                Game.Control.DoReload();
-                Game.Run(0.02f);
-            }
+            Reload();
             Assert.Equal(10, Game.Control.rangedWeapon.cartriges);
             Assert.Equal(0, Game.Count(ResourceType.HandMadeMagazine));
             Touch(deer.transform.position);
@@ -103,6 +106,12 @@ public class CombatTests
             Input.touches = new Touch[0];
             Assert.Equal(0, Game.Control.rangedWeapon.cartriges);
             Assert.Equal(1 + 6, shells);
+
+            Game.Control.rangedWeapon.cartriges = 1;
+            Game.Bag.Add(new InvenotryItem { ResourceType = ResourceType.ShotGunShell, Count = 3, MaxCount = 30 });
+            Reload();
+            Assert.Equal(2, Game.Control.rangedWeapon.cartriges);
+            Assert.Equal(2, Game.Count(ResourceType.ShotGunShell));
         }
     }
 
@@ -128,7 +137,10 @@ public class CombatTests
     {
         using (new Game())
         {
-            var deer = Mob("Deer", 2f).GetComponent<BotControl>();
+            var deer = Game.Spawn("Deer", 2f, -0.3f).GetComponent<BotControl>();
+            // the world has no Apple item: the loot list goes on past it
+            deer.GetComponent<BotDrop>().Loot = new[] { ResourceType.Apple, ResourceType.Meat };
+            Game.Run(0.5f);
             float x = deer.transform.position.x;
             deer.MoveForward(-1);
             Game.Run(0.2f);

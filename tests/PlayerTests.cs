@@ -111,6 +111,8 @@ public class PlayerTests
             bag.SelectedItem = bag.Items.First(i => i.ResourceType == ResourceType.Wood);
             bag.SplitClick();
             Assert.Equal(new[] { 15, 10, 15 }, bag.Items.Where(i => i.ResourceType == ResourceType.Wood).Select(i => i.Count));
+            bag.Spent(ResourceType.Wood, 20);
+            Assert.Equal(new[] { 5, 15 }, bag.Items.Where(i => i.ResourceType == ResourceType.Wood).Select(i => i.Count));
 
             Game.Get<Survive>().Hunger = 0.5f;
             Game.Control.HitPoints = 20;

@@ -135,6 +135,7 @@ public class SurviveTests
             Object.Destroy(fire.gameObject);
 
             var box = Game.Placed("WoodBox", 1f).GetComponent<Container>();
+            gather.UseFactory();
             var can = new FoodItem { ResourceType = ResourceType.MeatCan, Count = 1, MaxCount = 10 };
             box.Items.Add(can);
             box.Items.Add(Game.Stack(ResourceType.Cord, 2));
@@ -178,6 +179,22 @@ public class SurviveTests
             Game.Player.transform.position += new Vector3(3, 0, 0);
             Game.Run(0.1f);
             Assert.Equal(constructor.Builder.transform.position.x, ghost.transform.position.x, 0);
+            Assert.Equal(new Color(0.5f, 1f, 0.5f, 0.8f), ghost.GetComponent<SpriteRenderer>().color);
+            var left = Game.Placed("WoodColumn", 0).transform;
+            var right = Game.Placed("WoodColumn", 0).transform;
+            left.position = ghost.transform.position - new Vector3(0.4f, 0, 0);
+            right.position = ghost.transform.position + new Vector3(0.4f, 0, 0);
+            Game.Run(0.1f);
+            Assert.Equal(new Color(1f, 0.5f, 0.5f, 0.8f), ghost.GetComponent<SpriteRenderer>().color);
+            left.position += new Vector3(0, 5, 0);
+            var box = Game.Placed("WoodBox", 0).transform;
+            box.position = ghost.transform.position;
+            Game.Run(0.1f);
+            box.position += new Vector3(0, 5, 0);
+            Game.Run(0.1f);
+            Assert.Equal(new Color(1f, 0.5f, 0.5f, 0.8f), ghost.GetComponent<SpriteRenderer>().color);
+            right.position += new Vector3(0, 5, 0);
+            Game.Run(0.1f);
             Assert.Equal(new Color(0.5f, 1f, 0.5f, 0.8f), ghost.GetComponent<SpriteRenderer>().color);
             Press(0);
             Assert.Equal(-1, ghost.transform.localScale.x);

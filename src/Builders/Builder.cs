@@ -12,6 +12,8 @@ public class Builder : MonoBehaviour
 
     protected World _world;
 
+    private int _overlaps;
+
     // Use this for initialization
     protected virtual void Start()
     {
@@ -43,13 +45,14 @@ public class Builder : MonoBehaviour
     {
         if (!isPlaced && coll.gameObject.layer == gameObject.layer)
         {
+            _overlaps++;
             SetCantBuild();
         }
     }
 
     void OnCollisionExit2D(Collision2D coll)
     {
-        if (isPlaced)
+        if (isPlaced || coll.gameObject.layer != gameObject.layer || --_overlaps > 0)
             return;
         SetCanBuild();
     }

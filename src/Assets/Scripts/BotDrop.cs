@@ -20,7 +20,7 @@ public class BotDrop : MonoBehaviour {
         {
             if (World.Items.All(c => c.ResourceType != resourceType))
             {
-                return;
+                continue;
 			}
 
 			InvenotryItem item = World.Items.First(c => c.ResourceType == resourceType).Clone();

@@ -10,11 +10,11 @@ public class Bullet : MonoBehaviour {
 
     void OnCollisionEnter2D(Collision2D coll)
     {
-        var victim = coll.gameObject.GetComponent<Dammage>() ?? coll.gameObject.GetComponentInParent<Dammage>();
+        var victim = coll.gameObject.GetComponent<Dammage>() ? coll.gameObject.GetComponent<Dammage>() : coll.gameObject.GetComponentInParent<Dammage>();
         if (victim)
         {
             var speed = Mathf.Pow(Mathf.Sqrt(Mathf.Pow(GetComponent<Rigidbody2D>().velocity.x, 2) + Mathf.Pow(GetComponent<Rigidbody2D>().velocity.y, 2)), 2);
-            float dammage = Mathf.Clamp(speed * GetComponent<Rigidbody2D>().mass * Dammage, 1 + speed * GetComponent<Rigidbody2D>().mass, Dammage);
+            float dammage = Mathf.Clamp(speed * GetComponent<Rigidbody2D>().mass * Dammage, Dammage, 1 + speed * GetComponent<Rigidbody2D>().mass);
             victim.TakeDammage(dammage, InjectDammage, Attack, transform.position - coll.contacts[0].otherCollider.gameObject.transform.position);
             Destroy(gameObject);
         }

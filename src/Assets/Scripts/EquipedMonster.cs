@@ -52,7 +52,7 @@ public abstract class EquipedMonster : Zombee
     protected override void Update()
     {
         base.Update();
-        if (playerIsFound && rangedWeapon && control.HitPoints > 0)
+        if (playerIsFound && Player && rangedWeapon && control.HitPoints > 0)
             rangedWeapon.Fire(Player.transform.position, Time.deltaTime);
     }
 }

@@ -61,7 +61,7 @@ public class LeveledMonster : EquipedMonster
             var resourceType = GetResourceType(_level, Equipiment[i]);
             if (!resourceType.HasValue) continue;
             var attachObject = AttachObject(resourceType.Value, Equipiment[i].Host);
-            if (!attachObject) return; 
+            if (!attachObject) continue; 
             deffence += attachObject.GetComponent<Armor>().Deffence;
 
         }

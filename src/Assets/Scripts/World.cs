@@ -52,8 +52,14 @@ public class World : MonoBehaviour
             var serializer = new XmlSerializer(typeof (SaveData));
             var stream = new System.IO.FileStream(Application.persistentDataPath  + "\\save.xml", System.IO.FileMode.Open);
             var reader = System.Xml.XmlReader.Create(stream, new System.Xml.XmlReaderSettings { XmlResolver = null });
-            _save = serializer.Deserialize(reader) as SaveData;
-            stream.Close();
+            try
+            {
+                _save = serializer.Deserialize(reader) as SaveData;
+            }
+            finally
+            {
+                stream.Close();
+            }
             _biomsOrder = _save.BiomMap.Select(c => c.Index).ToArray();
             
             World.HeightMap = _save.HeightMap;
@@ -534,8 +540,14 @@ public class World : MonoBehaviour
         var Serializer = new XmlSerializer(typeof(SaveData));
         ClearSave();
         var stream = new System.IO.FileStream(Application.persistentDataPath + "\\save.xml", System.IO.FileMode.OpenOrCreate);
-        Serializer.Serialize(stream, save);
-        stream.Close();
+        try
+        {
+            Serializer.Serialize(stream, save);
+        }
+        finally
+        {
+            stream.Close();
+        }
     }
 
     void SaveTransport(int i,int j,SaveData save)

@@ -69,6 +69,10 @@ public class Gather : MonoBehaviour
 		    {
                 FindResource = true;
 		    }
+		    else
+		    {
+		        FindResource = false;
+		    }
 		}
 		else
 		{
@@ -87,7 +91,11 @@ public class Gather : MonoBehaviour
 			{
 			    IsWorckBenchFound = fountResourece.tag == "WorckBench";
 				FoundetFactory = fountResourece.GetComponent<Factory>();
-			    if (!FoundetFactory) return;
+			    if (!FoundetFactory)
+			    {
+			        IsFoundFactory = false;
+			        return;
+			    }
 				IsFoundFactory = FoundetFactory is Factory;
 				return;
 			}
@@ -103,7 +111,7 @@ public class Gather : MonoBehaviour
 		var fountResourece = Physics2D.OverlapCircle(Tester.position, SearchRadius, Transport);
 		if (fountResourece != null)
 		{
-			FoundetTransport = fountResourece.GetComponent<DriveController>() ??
+			FoundetTransport = fountResourece.GetComponent<DriveController>() ? fountResourece.GetComponent<DriveController>() :
 							   fountResourece.GetComponentInParent<DriveController>();
 			IsTransportFound = FoundetTransport is DriveController;
 		}

@@ -9,8 +9,8 @@ public class ShotGun : RangedWeapon {
     {
         for (int i = 0; i < 6;i++ )
         {
-            
-            Vector2 dis = new Vector2(-Mathf.Cos(Random.Range(0,i*60)),Mathf.Sin(Random.Range(0,i*60)));
+            float angle = Random.Range(0,i*60);
+            Vector2 dis = new Vector2(-Mathf.Cos(angle),Mathf.Sin(angle));
              base.DoDammage(point + 2*new Vector3(dis.x,dis.y,0)/Dispersion,position+dis/20);
         }
        

@@ -1252,7 +1252,7 @@ public class BiomBuilder : MonoBehaviour
 
         int levels = Random.Range(Levels / 2, Levels + 1);
 
-        if (levels % PlatformByLevel != 0) levels++;
+        while (levels % PlatformByLevel != 0) levels++;
 
         float platformOffset = PlatformByLevel < 2 ? 0.19f : 0;
         float platformHeight = platformOffset + 0.975f;

@@ -165,9 +165,10 @@ public class InventoryBase : MonoBehaviour
     public void Spent(ResourceType type, int count)
     {
         var resource = Items.FirstOrDefault(r => r.ResourceType == type);
-        if (resource != null)
+        while (resource != null && count > 0)
         {
-            Take(resource, count);
+            count = Take(resource, count);
+            resource = Items.FirstOrDefault(r => r.ResourceType == type);
         }
 
 

@@ -282,8 +282,8 @@ public class PapperDoll : MonoBehaviour
         
        GameObject instantiateObj = (GameObject) Instantiate(Resources.Load<GameObject>(item.ResourceType.ToString()));
 
-        _selectedSlotType = item.SlotType;
         PutOff(item.SlotType);
+        _selectedSlotType = item.SlotType;
 
 
 

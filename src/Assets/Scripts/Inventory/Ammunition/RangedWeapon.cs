@@ -165,7 +165,7 @@ public class RangedWeapon : Weapon
         int needToReload = MagazineCapacity - cartriges;
 
         var ammunition = inventory.Take(BulleType, needToReload);
-        cartriges = ammunition.Count;
+        cartriges += ammunition.Count;
 
     }
 
