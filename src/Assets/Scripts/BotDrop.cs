@@ -66,7 +66,7 @@ public class BotDrop : MonoBehaviour {
 
     private void Drop(InvenotryItem invenotryItem)
     {
-        GameObject drop = (GameObject)Instantiate(Resources.Load<GameObject>("Drop"));
+        GameObject drop = Instantiate(Resources.Load<GameObject>("Drop"));
         drop.GetComponent<DropItem>().Item = invenotryItem;
         Vector2 pos = new Vector2(transform.position.x + 0.3F * transform.localScale.x, transform.position.y);
         drop.transform.position = new Vector2(pos.x + Random.Range(-0.1f, 0.1f), pos.y);

@@ -36,7 +36,7 @@ public abstract class EquipedMonster : Zombee
         var prefab = Resources.Load<GameObject>(type.ToString());
         if (!prefab)
             return null;
-        var item = (GameObject)Instantiate(prefab);
+        var item = Instantiate(prefab);
         item.transform.SetParent(host, false);
         return item;
     }

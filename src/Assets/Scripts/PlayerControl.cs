@@ -549,7 +549,7 @@ public class PlayerControl : MonoBehaviour
                 cons.Cancel();
             }
 
-            var go = (GameObject)Instantiate(Resources.Load<GameObject>(string.Format("{0}", selectedItem.ResourceType)));
+            var go = Instantiate(Resources.Load<GameObject>(string.Format("{0}", selectedItem.ResourceType)));
 
             go.transform.parent = transform.parent;
 

@@ -86,7 +86,7 @@ public class World : MonoBehaviour
 
         if (!IsGameLoad)
         {
-            HeightMap = new int[(int) WorldWidth];
+            HeightMap = new int[WorldWidth];
         }
         if (_biomsOrder == null)
         {
@@ -123,7 +123,7 @@ public class World : MonoBehaviour
 
 
         Bioms = Bioms.OrderBy(c => c.StartIndex).ToArray();
-        HouseConstruct.ConstructMatrix = new int[(int)((this.Bioms[countOfBioms - 1].StartIndex + this.Bioms[countOfBioms - 1].Width) ), 30];
+        HouseConstruct.ConstructMatrix = new int[this.Bioms[countOfBioms - 1].StartIndex + this.Bioms[countOfBioms - 1].Width, 30];
         var middleBiomIndex = this._middleBiom;
         for (int bIndex =0; bIndex < this.Bioms.Length;bIndex++ )
         {
@@ -258,14 +258,14 @@ public class World : MonoBehaviour
         
         var countOfBioms = biomsCount;
         var result = new int[countOfBioms];
-        _middleBiom =  (int)(countOfBioms/2);
+        _middleBiom =  countOfBioms/2;
         Debug.Log(_middleBiom);
         var levelMultiplikator = 2;
         Debug.Log(levelMultiplikator +" "+ countOfBioms);
         this._biomsOrder = result;
         this._biomsOrder[_middleBiom] = 0;
-        this._biomsOrder[((int)_middleBiom) - 1] = 0;
-        this._biomsOrder[((int)_middleBiom) + 1] = 1;
+        this._biomsOrder[_middleBiom - 1] = 0;
+        this._biomsOrder[_middleBiom + 1] = 1;
         this._biomsOrder[0] = 1;
         this._biomsOrder[countOfBioms -1] = 1;
         for (int i = 1;i < BiomTemplates.Length; i++)
@@ -273,7 +273,7 @@ public class World : MonoBehaviour
             for(int j = 0;j<BiomsMaxCount[i];j++)
             {
                 int level = this.BiomTemplates[i].GetComponent<GenerateTerrain>().Level;
-                int index = Mathf.Clamp(UnityEngine.Random.Range(2 + level * levelMultiplikator, ((int)(countOfBioms / 2))),0, _middleBiom-2);
+                int index = Mathf.Clamp(UnityEngine.Random.Range(2 + level * levelMultiplikator, countOfBioms / 2),0, _middleBiom-2);
 
                 this._biomsOrder[_middleBiom +  index] = i;
             }
@@ -284,7 +284,7 @@ public class World : MonoBehaviour
             for (int j = 0; j < BiomsMaxCount[i]; j++)
             {
                 int level = this.BiomTemplates[i].GetComponent<GenerateTerrain>().Level;
-                int index = Mathf.Clamp(1+UnityEngine.Random.Range(level * levelMultiplikator, ((int)(countOfBioms / 2))), 0, _middleBiom - 2);
+                int index = Mathf.Clamp(1+UnityEngine.Random.Range(level * levelMultiplikator, countOfBioms / 2), 0, _middleBiom - 2);
 
                 this._biomsOrder[_middleBiom - index] = i;
             }
@@ -305,7 +305,7 @@ public class World : MonoBehaviour
         for (int i = 0; i < World.HeightMap.Length - 1; i++)
         {
             result.Add(new Vector2((i - 0.5f) * 1.28f, World.HeightMap[i] + 1f + UnityEngine.Random.Range(-0.1f, 0.01f)));
-            result.Add(new Vector2((float)i * 1.28f, (float)((float)World.HeightMap[i] + (float)World.HeightMap[i + 1]) / 2f  + 1f + UnityEngine.Random.Range(-0.1f, 0.01f)));
+            result.Add(new Vector2(i * 1.28f, (World.HeightMap[i] + World.HeightMap[i + 1]) / 2f  + 1f + UnityEngine.Random.Range(-0.1f, 0.01f)));
         }
 
         ForceToSpline(result);

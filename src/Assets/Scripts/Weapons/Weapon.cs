@@ -32,7 +32,7 @@ public class Weapon : PapperDolObject
 
     protected virtual void DoDammage(Dammage target)
     {
-        if ((bool)target)
+        if (target)
         {
             target.TakeDammage(Dammage,InjectDammage,Atack,transform.position - target.transform.position);
         }

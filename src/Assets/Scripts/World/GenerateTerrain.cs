@@ -97,7 +97,7 @@ public class GenerateTerrain : MonoBehaviour
 
     private GameObject Put(GameObject prefab, Vector2 position, float flip)
     {
-        var instance = (GameObject)Instantiate(prefab);
+        var instance = Instantiate(prefab);
         instance.name = prefab.name;
         instance.transform.parent = transform;
         instance.transform.position = position;

@@ -146,7 +146,7 @@ public class InventoryBase : MonoBehaviour
     {
         if (drop == null) return;
 
-        var gameObj = (GameObject)Instantiate(Resources.Load<GameObject>("Drop"));
+        var gameObj = Instantiate(Resources.Load<GameObject>("Drop"));
         gameObj.GetComponent<DropItem>().Item = drop;
         Vector2 dropPosition = new Vector2(transform.position.x + 0.3f * transform.localScale.x,transform.position.y);
 

@@ -280,7 +280,7 @@ public class PapperDoll : MonoBehaviour
     {
        
         
-       GameObject instantiateObj = (GameObject) Instantiate(Resources.Load<GameObject>(item.ResourceType.ToString()));
+       GameObject instantiateObj = Instantiate(Resources.Load<GameObject>(item.ResourceType.ToString()));
 
         PutOff(item.SlotType);
         _selectedSlotType = item.SlotType;
@@ -331,7 +331,7 @@ public class PapperDoll : MonoBehaviour
         instantiateObj.GetComponent<PapperDolObject>().Durability = item.Durability;
         if (instantiateObj.GetComponent<RangedWeapon>())
         {
-            instantiateObj.GetComponent<RangedWeapon>().gameObject.GetComponent<RangedWeapon>().cartriges = item.Chardges;
+            instantiateObj.GetComponent<RangedWeapon>().cartriges = item.Chardges;
         }
         RaiseChange();
 

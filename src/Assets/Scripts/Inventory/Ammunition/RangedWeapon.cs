@@ -178,7 +178,7 @@ public class RangedWeapon : Weapon
     {
         var direction = (-transform.position + point + new Vector3(transform.position.x < point.x ? recoilAngle : -recoilAngle, recoilAngle, 0) / 10);
         direction.Normalize();
-        var bull = (GameObject)Instantiate(bullet);
+        var bull = Instantiate(bullet);
         if (transform.position.x > point.x)
         {
             bull.transform.localScale = new Vector3(-1 * bull.transform.localScale.x, bull.transform.localScale.y,
