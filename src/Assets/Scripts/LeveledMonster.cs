@@ -49,7 +49,7 @@ public class LeveledMonster : EquipedMonster
         var resourceType = GetResourceType(_level, Instruments);
         if (!resourceType.HasValue) return;
         Debug.Log(resourceType.Value);
-        var attachObject = AttachObject(resourceType.Value, Instruments.Host);
+        AttachObject(resourceType.Value, Instruments.Host);
     }
 
     protected override void GiveArmor()
@@ -72,15 +72,12 @@ public class LeveledMonster : EquipedMonster
     {
         if (GetVariantsCount(level, equipiment) < 1) return null;
         int number = UnityEngine.Random.Range(0, GetVariantsCount(level, equipiment));
-        var res = equipiment.EqupimentByLevel.Where(c => c.Level <= level && c.Level >= level / 2).SelectMany(c => c.Items).ToList()[number];
-
-        return res;
+        return equipiment.EqupimentByLevel.Where(c => c.Level <= level && c.Level >= level / 2).SelectMany(c => c.Items).ToList()[number];
     }
 
     private int GetVariantsCount(int level, EnemyEquipiment equipiment)
     {
-        var count = equipiment.EqupimentByLevel.Any(c => c.Level <= level && c.Level >= level / 2) ? equipiment.EqupimentByLevel.Where(c => c.Level <= level && c.Level >= level / 2).SelectMany(x => x.Items).Count() : 0;
-        return count;
+        return equipiment.EqupimentByLevel.Any(c => c.Level <= level && c.Level >= level / 2) ? equipiment.EqupimentByLevel.Where(c => c.Level <= level && c.Level >= level / 2).SelectMany(x => x.Items).Count() : 0;
     }
 
     protected override void Update()

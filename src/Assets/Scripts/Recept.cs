@@ -43,13 +43,12 @@ public class Crafting : MonoBehaviour
 
 	private bool CheckInventory(Recept awailbeRecept)
 	{
-		bool result = true;
 		foreach (var component in awailbeRecept.Components)
 		{
 			if (inventory.Count(component.Key) < component.Value)
 				return false;
 		}
-		return result;
+		return true;
 	}
 
 	public void GetStartRecepts()

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Xml.Schema;
-using System.Collections.Generic;
 
 
 [XmlRoot("Dictionary")]

@@ -124,18 +124,17 @@ public class World : MonoBehaviour
 
         Bioms = Bioms.OrderBy(c => c.StartIndex).ToArray();
         HouseConstruct.ConstructMatrix = new int[this.Bioms[countOfBioms - 1].StartIndex + this.Bioms[countOfBioms - 1].Width, 30];
-        var middleBiomIndex = this._middleBiom;
         for (int bIndex =0; bIndex < this.Bioms.Length;bIndex++ )
         {
             var biom = Bioms[bIndex];
 
 
             
-            List<Vector2>  biomEdges = edges.Where(c => c.x >= (biom.StartIndex - 0.25f) * 1.28f && c.x <= (biom.StartIndex + biom.Width + 0.25f) * 1.28f).ToList();
+            List<Vector2>  biomEdges = edges.Where(c => c.x >= (biom.StartIndex - 0.25f) * TileWidth && c.x <= (biom.StartIndex + biom.Width + 0.25f) * TileWidth).ToList();
             if (!IsGameLoad)
             {
                 biom.Generate(biomEdges);
-                if (bIndex < (middleBiomIndex - 1) || bIndex > (middleBiomIndex+1))
+                if (bIndex < (_middleBiom - 1) || bIndex > (_middleBiom+1))
                 {
 
                     biom.GenerateLife();
@@ -190,7 +189,6 @@ public class World : MonoBehaviour
 
     private void FillItemsFromBioms()
     {
-        var loot = new List<InvenotryItem>();
         foreach (var boim in BiomTemplates)
         {
             var boimSett = boim.GetComponent<BiomBuilder>();
@@ -212,9 +210,8 @@ public class World : MonoBehaviour
 
     private void AddItemToItems(InvenotryItem[] items)
     {
-        foreach (var item1 in items)
+        foreach (var item in items)
         {
-            InvenotryItem item = item1;
             if (World.Items.All(c => c.ResourceType != item.ResourceType))
             {
                 World.Items.Add(item);
@@ -253,10 +250,9 @@ public class World : MonoBehaviour
         biom.gameObject.SetActive(false);
       
     }
-    private void GenerateBoimsOrder(int biomsCount)
+    private void GenerateBoimsOrder(int countOfBioms)
     {
         
-        var countOfBioms = biomsCount;
         var result = new int[countOfBioms];
         _middleBiom =  countOfBioms/2;
         Debug.Log(_middleBiom);
@@ -304,8 +300,8 @@ public class World : MonoBehaviour
         var result = new List<Vector2>();
         for (int i = 0; i < World.HeightMap.Length - 1; i++)
         {
-            result.Add(new Vector2((i - 0.5f) * 1.28f, World.HeightMap[i] + 1f + UnityEngine.Random.Range(-0.1f, 0.01f)));
-            result.Add(new Vector2(i * 1.28f, (World.HeightMap[i] + World.HeightMap[i + 1]) / 2f  + 1f + UnityEngine.Random.Range(-0.1f, 0.01f)));
+            result.Add(new Vector2((i - 0.5f) * TileWidth, World.HeightMap[i] + 1f + UnityEngine.Random.Range(-0.1f, 0.01f)));
+            result.Add(new Vector2(i * TileWidth, (World.HeightMap[i] + World.HeightMap[i + 1]) / 2f  + 1f + UnityEngine.Random.Range(-0.1f, 0.01f)));
         }
 
         ForceToSpline(result);
@@ -329,8 +325,7 @@ public class World : MonoBehaviour
     {
         SetBiomActive();
         this.timeSinceStart += Time.deltaTime;
-        float _fullTime = timeSinceStart;
-        var heihtOfSin = Mathf.Sin((_fullTime * Mathf.PI) / 1000);
+        var heihtOfSin = Mathf.Sin((timeSinceStart * Mathf.PI) / 1000);
         var baseLight = 260;
         var lightIntensity = 8f * Mathf.Clamp(heihtOfSin, 0, 1);
         if (lightIntensity < 2f) lightIntensity = 0;
