@@ -98,7 +98,7 @@ public class World : MonoBehaviour
             var t1 = _biomsOrder[i];
             if(BiomsMaxCount[t1]<1){t1 = 0;}
 
-            GameObject component = (GameObject)Instantiate(this.BiomTemplates[t1]);
+            GameObject component = Instantiate(this.BiomTemplates[t1]);
             component.transform.parent =this.transform;
             GenerateTerrain createdBiom = component.GetComponent<GenerateTerrain>();
             int width1 = UnityEngine.Random.Range(createdBiom.Width / 2, createdBiom.Width);
