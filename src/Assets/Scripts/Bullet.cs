@@ -13,8 +13,8 @@ public class Bullet : MonoBehaviour {
         var victim = coll.gameObject.GetComponent<Dammage>() ? coll.gameObject.GetComponent<Dammage>() : coll.gameObject.GetComponentInParent<Dammage>();
         if (victim)
         {
-            var speed = Mathf.Pow(Mathf.Sqrt(Mathf.Pow(GetComponent<Rigidbody2D>().velocity.x, 2) + Mathf.Pow(GetComponent<Rigidbody2D>().velocity.y, 2)), 2);
-            float dammage = Mathf.Clamp(speed * GetComponent<Rigidbody2D>().mass * Dammage, Dammage, 1 + speed * GetComponent<Rigidbody2D>().mass);
+            var squaredSpeed = Mathf.Pow(Mathf.Sqrt(Mathf.Pow(GetComponent<Rigidbody2D>().velocity.x, 2) + Mathf.Pow(GetComponent<Rigidbody2D>().velocity.y, 2)), 2);
+            float dammage = Mathf.Clamp(squaredSpeed * GetComponent<Rigidbody2D>().mass * Dammage, Dammage, 1 + squaredSpeed * GetComponent<Rigidbody2D>().mass);
             victim.TakeDammage(dammage, InjectDammage, Attack, transform.position - coll.contacts[0].otherCollider.gameObject.transform.position);
             Destroy(gameObject);
         }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 public class CampFire : Factory
 {
 
-    private Vector3 lightIntecity;
+    private Vector3 lightPosition;
     private Light light;
     
 
@@ -15,7 +15,7 @@ public class CampFire : Factory
         base.Start();
 
         light = GetComponentInChildren<Light>();
-        lightIntecity = light.gameObject.transform.localPosition;
+        lightPosition = light.gameObject.transform.localPosition;
         light.gameObject.SetActive(false);
 
         Receptes = new List<Recept>
@@ -115,7 +115,7 @@ public class CampFire : Factory
         if (IsInProcess)
         {
             glowTime += Time.deltaTime + Random.Range(0F, 0.003F);
-            light.gameObject.transform.localPosition = lightIntecity + new Vector3(-Mathf.Sin(glowTime * 40), Mathf.Cos(glowTime), 0) /  10;
+            light.gameObject.transform.localPosition = lightPosition + new Vector3(-Mathf.Sin(glowTime * 40), Mathf.Cos(glowTime), 0) /  10;
         }
         base.Update();
     }

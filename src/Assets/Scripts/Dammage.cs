@@ -39,10 +39,10 @@ public class Dammage : MonoBehaviour
         Debug.Log("inj " + injectDammage + ";  Ar" + Armor + ";  At" + attack + "; dm" + dammage);
     }
 
-    protected IEnumerator SetColorRoutine(Color colr)
+    protected IEnumerator SetColorRoutine(Color color)
     {
         yield return new WaitForSeconds(0.08f);
-        SetColor(colr);
+        SetColor(color);
     }
 
     protected void SetColor(Color color)

@@ -26,10 +26,10 @@ public class LeveledMonster : EquipedMonster
 
     private void Colorise(SpriteRenderer[] part)
     {
-        var f = new Vector3(-UnityEngine.Random.Range(0f, 0.5f), -UnityEngine.Random.Range(0f, 0.5f), -UnityEngine.Random.Range(0f, 0.5f));
+        var colorShift = new Vector3(-UnityEngine.Random.Range(0f, 0.5f), -UnityEngine.Random.Range(0f, 0.5f), -UnityEngine.Random.Range(0f, 0.5f));
         foreach (SpriteRenderer spriteRenderer in part)
         {
-            spriteRenderer.color = new Color(spriteRenderer.color.r + f.x, spriteRenderer.color.g + f.y, spriteRenderer.color.b + f.z);
+            spriteRenderer.color = new Color(spriteRenderer.color.r + colorShift.x, spriteRenderer.color.g + colorShift.y, spriteRenderer.color.b + colorShift.z);
         }
 
     }

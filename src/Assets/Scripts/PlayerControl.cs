@@ -519,9 +519,9 @@ public class PlayerControl : MonoBehaviour
 
         if (selectedItem is ReceptItem)
         {
-            var foodItem = selectedItem as ReceptItem;
+            var receptItem = selectedItem as ReceptItem;
 
-            crarfting.AddRecept(foodItem);
+            crarfting.AddRecept(receptItem);
 
             inventory.Items.Remove(selectedItem);
 
@@ -532,9 +532,9 @@ public class PlayerControl : MonoBehaviour
 
         if (selectedItem is MedicalItem)
         {
-            var foodItem = selectedItem as MedicalItem;
+            var medicalItem = selectedItem as MedicalItem;
 
-            survive.Heal(foodItem);
+            survive.Heal(medicalItem);
 
             return true;
 

@@ -109,14 +109,14 @@ public class Crafting : MonoBehaviour
 		{
 			var receptItem = BiomBuilder.ReceptLoot[UnityEngine.Random.Range(0, BiomBuilder.ReceptLoot.Count)];
 			if (AwailbeRecepts.Any(c => c.Result.ResourceType == receptItem.Recept.Result.ResourceType)) continue;
-			bool reset = false;
+			bool hasComponents = false;
 			foreach (var component in receptItem.Recept.Components)
 			{
-				reset = inventory.Count(component.Key) > 0;
-				if(!reset)
+				hasComponents = inventory.Count(component.Key) > 0;
+				if(!hasComponents)
 					break;
 			}
-			if (reset)
+			if (hasComponents)
 			{
 				inventory.Add(receptItem.Clone());
 				break;

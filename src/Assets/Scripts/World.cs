@@ -95,15 +95,15 @@ public class World : MonoBehaviour
 
         for(int i=0;i<countOfBioms;i++)
         {
-            var t1 = _biomsOrder[i];
-            if(BiomsMaxCount[t1]<1){t1 = 0;}
+            var templateIndex = _biomsOrder[i];
+            if(BiomsMaxCount[templateIndex]<1){templateIndex = 0;}
 
-            GameObject component = Instantiate(this.BiomTemplates[t1]);
-            component.transform.parent =this.transform;
-            GenerateTerrain createdBiom = component.GetComponent<GenerateTerrain>();
-            int width1 = UnityEngine.Random.Range(createdBiom.Width / 2, createdBiom.Width);
-            width1 = width1 % 2 == 0 ? width1 : width1 + 1;
-            createdBiom.Width = IsGameLoad ? _save.BiomMap[i].Width : width1;
+            GameObject biomObject = Instantiate(this.BiomTemplates[templateIndex]);
+            biomObject.transform.parent =this.transform;
+            GenerateTerrain createdBiom = biomObject.GetComponent<GenerateTerrain>();
+            int width = UnityEngine.Random.Range(createdBiom.Width / 2, createdBiom.Width);
+            width = width % 2 == 0 ? width : width + 1;
+            createdBiom.Width = IsGameLoad ? _save.BiomMap[i].Width : width;
             createdBiom.HeightMap = HeightMap;
             createdBiom.StartIndex = IsGameLoad ? _save.BiomMap[i].StartIndex : i > 0 ? Bioms[i-1].StartIndex+Bioms[i-1].Width : 0;
             createdBiom.LastHeight = i > 0 ? Bioms[i - 1].LastHeight : 20;
@@ -608,7 +608,7 @@ public class World : MonoBehaviour
     {
         var bot = this.Bioms[i].transform.GetChild(j).gameObject;
         var dammage = bot.GetComponent<Dammage>();
-        var hp = bot.GetComponent<BotControl>();
+        var botControl = bot.GetComponent<BotControl>();
         var resurces = bot.GetComponentsInChildren<BaseResource>().ToList();
         save.Mobs.Add(new MobSaveData()
         {
@@ -618,7 +618,7 @@ public class World : MonoBehaviour
             SummaryDammage = dammage.SummaryDammage,
             Armor = dammage.Armor,
             Bleeding = dammage.Bleeding,
-            Hp = hp.HitPoints,
+            Hp = botControl.HitPoints,
             Resources = resurces.Select(c => new StoreResourceSaveData() {ResourceType = c.ResourceType, ResourceCount = c._count}).ToList()
 
         });

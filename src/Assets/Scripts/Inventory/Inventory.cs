@@ -113,9 +113,9 @@ public class Inventory : InventoryBase
     {
         if (SelectedItem is PapperDollItem)
         {
-            var glider = (GameObject)Instantiate(Resources.Load(SelectedItem.ResourceType.ToString()));
-            Add(new InvenotryItem() { ResourceType =glider.GetComponent<PapperDolObject>().RefuseType,Count = glider.GetComponent<PapperDolObject>().RefuseCount,MaxCount = 30 });
-            Destroy(glider);
+            var instance = (GameObject)Instantiate(Resources.Load(SelectedItem.ResourceType.ToString()));
+            Add(new InvenotryItem() { ResourceType =instance.GetComponent<PapperDolObject>().RefuseType,Count = instance.GetComponent<PapperDolObject>().RefuseCount,MaxCount = 30 });
+            Destroy(instance);
             
             Take(SelectedItem, 1);
 

@@ -61,10 +61,10 @@ public class Gather : MonoBehaviour
 
 	private void CheckResource()
 	{
-		var fountResourece = Physics2D.OverlapCircle(Tester.position, SearchRadius, ResourceLayer);
-		if (fountResourece != null)
+		var foundCollider = Physics2D.OverlapCircle(Tester.position, SearchRadius, ResourceLayer);
+		if (foundCollider != null)
 		{
-			Resource = fountResourece.GetComponentsInParent<BaseResource>();
+			Resource = foundCollider.GetComponentsInParent<BaseResource>();
 		    if (Resource.Count() > 0)
 		    {
                 FindResource = true;
@@ -83,14 +83,14 @@ public class Gather : MonoBehaviour
 
     private void CheckFactory()
 	{
-		var fountResourece = Physics2D.OverlapCircle(Tester.position, SearchRadius, FactoryMask);
-		if (fountResourece != null)
+		var foundCollider = Physics2D.OverlapCircle(Tester.position, SearchRadius, FactoryMask);
+		if (foundCollider != null)
 		{
 			
-			if (!fountResourece.GetComponent<Builder>() || fountResourece.GetComponent<Builder>().isPlaced)
+			if (!foundCollider.GetComponent<Builder>() || foundCollider.GetComponent<Builder>().isPlaced)
 			{
-			    IsWorckBenchFound = fountResourece.tag == "WorckBench";
-				FoundetFactory = fountResourece.GetComponent<Factory>();
+			    IsWorckBenchFound = foundCollider.tag == "WorckBench";
+				FoundetFactory = foundCollider.GetComponent<Factory>();
 			    if (!FoundetFactory)
 			    {
 			        IsFoundFactory = false;
@@ -108,11 +108,11 @@ public class Gather : MonoBehaviour
 
 	private void CheckTransport()
 	{
-		var fountResourece = Physics2D.OverlapCircle(Tester.position, SearchRadius, Transport);
-		if (fountResourece != null)
+		var foundCollider = Physics2D.OverlapCircle(Tester.position, SearchRadius, Transport);
+		if (foundCollider != null)
 		{
-			FoundetTransport = fountResourece.GetComponent<DriveController>() ? fountResourece.GetComponent<DriveController>() :
-							   fountResourece.GetComponentInParent<DriveController>();
+			FoundetTransport = foundCollider.GetComponent<DriveController>() ? foundCollider.GetComponent<DriveController>() :
+							   foundCollider.GetComponentInParent<DriveController>();
 			IsTransportFound = FoundetTransport is DriveController;
 		}
 		else
@@ -124,12 +124,12 @@ public class Gather : MonoBehaviour
 
     private void CheckContainer()
     {
-        var fountResourece = Physics2D.OverlapCircle(Tester.position, SearchRadius, FactoryMask);
-        if (fountResourece != null)
+        var foundCollider = Physics2D.OverlapCircle(Tester.position, SearchRadius, FactoryMask);
+        if (foundCollider != null)
         {
-            if (!fountResourece.GetComponent<Builder>() || fountResourece.GetComponent<Builder>().isPlaced)
+            if (!foundCollider.GetComponent<Builder>() || foundCollider.GetComponent<Builder>().isPlaced)
             {
-                FoundetContainer = fountResourece.GetComponent<Container>();
+                FoundetContainer = foundCollider.GetComponent<Container>();
                 IsFoundContainer = FoundetContainer is Container;
                 return;
             }
@@ -182,10 +182,10 @@ public class Gather : MonoBehaviour
 
 	private void CheckDrop()
 	{
-		var fountResourece = Physics2D.OverlapCircle(Tester.position, SearchRadius*2, DropLayer);
-		if (fountResourece != null)
+		var foundCollider = Physics2D.OverlapCircle(Tester.position, SearchRadius*2, DropLayer);
+		if (foundCollider != null)
 		{
-			FoundetDropItem = fountResourece.GetComponent<DropItem>();
+			FoundetDropItem = foundCollider.GetComponent<DropItem>();
 			IsDropFound = true;
 		}
 		else
@@ -213,9 +213,9 @@ public class Gather : MonoBehaviour
 			}
 		}
 	}
-	public void SetInstrument(Instrument instrument1)
+	public void SetInstrument(Instrument instrument)
 	{
-		instrument = instrument1;
+		this.instrument = instrument;
 	}
 
 

@@ -1211,7 +1211,7 @@ public class BiomBuilder : MonoBehaviour
         {
             if (buildingCount < 1) break;
 
-            int a = terrain.StartIndex + tempIndex + distance + Random.Range(0, 3);
+            int tile = terrain.StartIndex + tempIndex + distance + Random.Range(0, 3);
             int buildingWidth = Random.Range(BuildingWidth / 2, BuildingWidth);
 
             if (buildingWidth + tempIndex > terrain.Width - 4)
@@ -1219,12 +1219,12 @@ public class BiomBuilder : MonoBehaviour
                 buildingWidth = terrain.Width - tempIndex - 4;
             }
 
-            float height = terrain.GetHeight(a * World.TileWidth);
+            float height = terrain.GetHeight(tile * World.TileWidth);
 
-            if (Mathf.Abs(terrain.GetHeight(a * World.TileWidth) - terrain.GetHeight((a + buildingWidth) * World.TileWidth)) < 0.01f && height > 0)
+            if (Mathf.Abs(terrain.GetHeight(tile * World.TileWidth) - terrain.GetHeight((tile + buildingWidth) * World.TileWidth)) < 0.01f && height > 0)
             {
                 tempIndex += buildingWidth + distance;
-                GenerateBuilding(a * World.TileWidth, height, buildingWidth);
+                GenerateBuilding(tile * World.TileWidth, height, buildingWidth);
                 buildingIndex++;
                 buildingCount--;
             }
@@ -1244,11 +1244,11 @@ public class BiomBuilder : MonoBehaviour
         GameObject wall = Walls[wallIndex];
         GameObject stair = Stairs[baseIndex];
         GameObject column = Columns[Random.Range(0, Columns.Length)];
-        int d = Random.Range(0, Doors.Length);
-        GameObject door = Doors[d];
+        int doorIndex = Random.Range(0, Doors.Length);
+        GameObject door = Doors[doorIndex];
         GameObject roof = Roof[Random.Range(0, Roof.Length)];
         GameObject windows = Windows[wallIndex];
-        GameObject sideWall = SideWalls[d];
+        GameObject sideWall = SideWalls[doorIndex];
 
         int levels = Random.Range(Levels / 2, Levels + 1);
 
@@ -1379,7 +1379,7 @@ public class BiomBuilder : MonoBehaviour
 
     private void PutPart(float positionX, float positionY, GameObject part, bool flip)
     {
-        var i = PutPart(positionX, positionY, part);
-        i.transform.localScale = new Vector3(flip ? -1 : 1, i.transform.localScale.y, i.transform.localScale.z);
+        var instance = PutPart(positionX, positionY, part);
+        instance.transform.localScale = new Vector3(flip ? -1 : 1, instance.transform.localScale.y, instance.transform.localScale.z);
     }
 }

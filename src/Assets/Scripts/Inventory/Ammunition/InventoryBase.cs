@@ -193,11 +193,11 @@ public class InventoryBase : MonoBehaviour
             RaiseChange();
             return 0;
         }
-        int not = count - item.Count;
+        int rest = count - item.Count;
         Items.Remove(item);
        
         RaiseChange();
-        return not;
+        return rest;
 
 
 

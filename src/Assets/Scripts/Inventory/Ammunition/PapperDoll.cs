@@ -133,8 +133,8 @@ public class PapperDoll : MonoBehaviour
         GetComponent<PlayerDammage>().Armor -= armor.Deffence;
         
         
-        var playerSurvive = GetComponent<Survive>().Protection;
-        foreach (var effect in playerSurvive)
+        var protection = GetComponent<Survive>().Protection;
+        foreach (var effect in protection)
         {
             if(armor.Protection == null)
                 continue;
@@ -188,9 +188,9 @@ public class PapperDoll : MonoBehaviour
 
     void RemoveInstrument(PapperDollSlotType item)
     {
-        Instrument weapon = Slots.First(c => c.SlotType == item).HostObject.GetComponentInChildren<Instrument>();
+        Instrument instrument = Slots.First(c => c.SlotType == item).HostObject.GetComponentInChildren<Instrument>();
 
-        ItemSlots[item].Durability = weapon.Durability;
+        ItemSlots[item].Durability = instrument.Durability;
         playerControl.SetInstrument(null);
     }
 
@@ -356,8 +356,8 @@ public class PapperDoll : MonoBehaviour
         instantiateObj.transform.SetParent(slot.HostObject.transform, false);
         GetComponent<PlayerDammage>().Armor += armor.Deffence;
 
-        var playerSurvive = GetComponent<Survive>().Protection;
-        foreach (var effect in playerSurvive)
+        var protection = GetComponent<Survive>().Protection;
+        foreach (var effect in protection)
         {
             foreach (var medicalItemEffect in armor.Protection)
             {
